@@ -1,0 +1,66 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace torrelio
+{
+   public class BaseGridTextBoxCell : DataGridViewTextBoxCell {
+            private Color getLockBackColor() {
+                    if( this.DataGridView == null ) {
+                            return Color.FromArgb(128,255,255);
+                    } else {
+                            return ((BaseGrid)this.DataGridView).LockBackColor;
+                    }
+            }
+
+            private void setBackColor() {
+                    Style.BackColor = ReadOnly 
+                            ? getLockBackColor()
+                            : Color.White;
+            }
+
+            // (2/3) プロパティ変更イベント化
+            public override bool ReadOnly
+            {
+                    get
+                    {
+                            return base.ReadOnly;
+                    }
+                    set
+                    {
+                            base.ReadOnly = value;
+                            setBackColor();
+                    }
+            }
+
+        // (3/3) 初期化処理
+        public override void InitializeEditingControl(
+                int rowIndex,
+                object initialFormattedValue,
+                DataGridViewCellStyle dataGridViewCellStyle) {
+
+                // 基底クラスの初期化処理
+                base.InitializeEditingControl(
+                        rowIndex,
+                        initialFormattedValue,
+                        dataGridViewCellStyle);
+
+                // 拡張したコントロールを初期化
+                BaseGridTextBoxEditingControl e = (BaseGridTextBoxEditingControl)DataGridView.EditingControl;
+                if (e != null){
+			BaseGridTextBoxColumn m = (BaseGridTextBoxColumn)this.OwningColumn;
+			e.MaxLength = m.MaxInputLength;
+			e.ByteMode = m.ByteMode;
+		}
+        }
+
+        // (1/3) コントロールの型取得
+        public override Type EditType
+        {
+            get
+            {
+                return typeof(BaseGridTextBoxEditingControl);
+            }
+        }
+   }
+}

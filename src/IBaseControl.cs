@@ -1,0 +1,15 @@
+using System;
+
+namespace torrelio
+{
+    /// <summary>
+    /// ベースコントロールのインターフェース
+    /// </summary>
+    public interface IBaseControl
+    {
+        /// <summary>
+        /// グループ名
+        /// </summary>
+        String GroupId { get; set; }
+    }
+}
