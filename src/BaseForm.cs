@@ -877,7 +877,7 @@ namespace torrelio
         }
 
         // 数値はそのまま、それ以外は文字列リテラルとして返却する
-        private string sqlLiteral(string colVal)
+        internal string sqlLiteral(string colVal)
         {
             decimal num;
             // Only a sign and a decimal point are allowed, so "1,000", "1e3" or a value with
@@ -1227,7 +1227,7 @@ namespace torrelio
             return true;
         }
 
-        private bool isStringType(string sType)
+        internal bool isStringType(string sType)
         {
             // "b" is quoted in the same way as the string types.
             return "s".Equals(sType) || "sc".Equals(sType) || "sr".Equals(sType)

@@ -85,7 +85,7 @@ namespace torrelio
         /// </summary>
         protected void initGrid()
         {
-            foreach (BaseControl wControl in thisForm.AllControls)
+            foreach (Control wControl in thisForm.AllControls)
             {
                 if (wControl is BaseGrid)
                 {
@@ -166,7 +166,7 @@ namespace torrelio
         /// </summary>
         public bool searchGrids(bool isScriptMode, bool isShowMessage)
         {
-            foreach (BaseControl wControl in thisForm.AllControls)
+            foreach (Control wControl in thisForm.AllControls)
             {
                 if (wControl is BaseGrid)
                 {
@@ -466,7 +466,7 @@ namespace torrelio
         /// </summary>
         public void outputCsv()
         {
-            foreach (BaseControl wControl in thisForm.AllControls)
+            foreach (Control wControl in thisForm.AllControls)
             {
                 if (wControl is BaseGrid)
                 {
@@ -483,7 +483,7 @@ namespace torrelio
         /// <param name="isAddMode"></param>
         protected void setGridAddMode(bool isAddMode)
         {
-            foreach (BaseControl wControl in thisForm.AllControls)
+            foreach (Control wControl in thisForm.AllControls)
             {
                 if (wControl is BaseGrid)
                 {
@@ -508,7 +508,7 @@ namespace torrelio
         /// <param name="newLineMode">入力なしの場合に、新規行追加かどうか</param>
         protected void setListFieldFirstPos(bool newLineMode)
         {
-            foreach (BaseControl wControl in thisForm.AllControls)
+            foreach (Control wControl in thisForm.AllControls)
             {
                 if (wControl is BaseGrid)
                 {

@@ -49,7 +49,7 @@ namespace torrelio
             {
                 // If the local entry is undefined, a message is shown and every field except colId
                 // keeps its previous value.
-                MessageUtil.showMessage("HMSVCOMN_99", "local 未定義 " + colId);
+                MessageUtil.showMessage("HMSVCOMN_99", new string[] { "local 未定義 " + colId });
                 return;
             }
 
@@ -143,7 +143,7 @@ namespace torrelio
             // nullチェック
             if (globalParams == null)
             {
-                MessageUtil.showMessage("HMSVCOMN_99", "global 未定義 " + globalKey);
+                MessageUtil.showMessage("HMSVCOMN_99", new string[] { "global 未定義 " + globalKey });
                 return;
             }
             else
