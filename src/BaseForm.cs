@@ -1007,9 +1007,9 @@ namespace torrelio
                     //newKeyValueが存在しない場合は処理しない
                     continue;
                 }
-                // nextval is a PostgreSQL-style sequence call. The result column is aliased to the
-                // key name so it can be read back by that name.
-                string sql = "select nextval('" + newKeyValue + "') as " + keyName;
+                // The sequence is read as getSessionId reads one. The result column is aliased to
+                // the key name so it can be read back by that name.
+                string sql = "select " + newKeyValue + ".nextval as " + keyName + " from dual";
                 ArrayList seqList = logic.selectDb(sql);
                 if (seqList.Count <= 0)
                 {

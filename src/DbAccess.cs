@@ -241,9 +241,11 @@ public class DbAccess : BaseDbAccess
 			{
 				clsCmd.CommandTimeout = mintTimeOut;
 			}
-			OleDbDataReader clsDataReader = clsCmd.ExecuteReader();
+			OleDbDataAdapter clsAdapter = new OleDbDataAdapter();
+			clsAdapter.SelectCommand = clsCmd;
+			clsAdapter.Fill(ds, srcTable);
+			clsAdapter.Dispose();
 
-		
 			clsCmd.Dispose();
 			clsCmd = null;
 
