@@ -24,6 +24,25 @@ namespace torrelio
         public bool StaticMode { get { return _staticMode; } set { _staticMode = value; } }
         public bool RegistManualMode { get { return _registManualMode; } set { _registManualMode = value; } }
 
+        /// <summary>
+        /// 行数（新規入力行を除く）。0 を設定すると新規入力行があっても全行をクリアする
+        /// </summary>
+        public new int RowCount
+        {
+            get { return Rows.Count > 0 && Rows[Rows.Count - 1].IsNewRow ? Rows.Count - 1 : Rows.Count; }
+            set
+            {
+                if (value == 0)
+                {
+                    Rows.Clear();
+                }
+                else
+                {
+                    base.RowCount = value;
+                }
+            }
+        }
+
         private string bindTable = null;
         private string scriptId = null;
         private string[] colIds = new string[0];
