@@ -63,6 +63,32 @@ namespace torrelio.Tests
             return form;
         }
 
+        /// <summary>Answers the next file dialog as a user would: types the path and presses Save, or Cancel when null.</summary>
+        public static void SaveAs(string path)
+        {
+            handlers.Enqueue(f =>
+            {
+                FileDialog d = owner(f);
+                if (d == null) return false;
+                if (path != null) ((Control)field(d, "fileNameComboBox")).Text = path;
+                ((Button)field(d, path == null ? "cancelButton" : "openSaveButton")).PerformClick();
+                return true;
+            });
+        }
+
+        private static object field(object o, string name)
+        {
+            return o.GetType().BaseType.GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(o);
+        }
+
+        private static FileDialog owner(Form f)
+        {
+            for (Type t = f.GetType(); t != null; t = t.BaseType)
+                foreach (var fi in t.GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance))
+                    if (typeof(CommonDialog).IsAssignableFrom(fi.FieldType)) return fi.GetValue(f) as FileDialog;
+            return null;
+        }
+
         private static bool isMessageBox(Form f)
         {
             return f.GetType().Name.Contains("MessageBox");
