@@ -199,6 +199,8 @@ namespace torrelio
 
 
         private bool _enterKeyFlg = false ;
+        // Leave で読んだ Enter フラグ（Validating が参照する）
+        private bool leaveEnterKey = false;
 
         public bool EnterKeyFlg
         {
@@ -628,8 +630,8 @@ namespace torrelio
             try
             {
                 // Read and reset first, so a later Leave reached by another key never sees a stale
-                // Enter press.
-                bool enterKey = _enterKeyFlg;
+                // Enter press. Validating, which runs after Leave, reads the value kept here.
+                leaveEnterKey = _enterKeyFlg;
                 _enterKeyFlg = false;
 
                 //保管データ退避
@@ -742,7 +744,7 @@ namespace torrelio
                     }
 
                     // In EnterValidateMode, only a Leave reached by the Enter key validates.
-                    if (!_enterValidateMode || enterKey)
+                    if (!_enterValidateMode || leaveEnterKey)
                     {
                         BaseForm baseForm = (BaseForm)this.FindForm();
 
@@ -934,7 +936,7 @@ namespace torrelio
         public bool checkInput(bool needCodeCheck)
         {
             //まずはフォーマットチェック
-            bool chkFmt = ControlUtil.checkInput(Text, TextKind, MaxLength,MinValue,MaxValue);
+            bool chkFmt = ControlUtil.checkInput(Value, TextKind, MaxLength,MinValue,MaxValue);
 
             if (!chkFmt)
             {
@@ -1018,7 +1020,7 @@ namespace torrelio
                 {
                     // WinForms raises Leave before Validating, so Text here already carries
                     // Leave's date tidying, padding and display format.
-                    if (!_enterValidateMode || _enterKeyFlg)
+                    if (!_enterValidateMode || leaveEnterKey)
                     {
                         FieldItemCheckEventArgs ea = new FieldItemCheckEventArgs();
                         ea.FieldId = this.Name;
@@ -1030,6 +1032,10 @@ namespace torrelio
                         {
                             e.Cancel = true;
                             return;
+                        }
+                        if (ea.valueChanged)
+                        {
+                            Text = Convert.ToString(ea.NewValue);
                         }
                     }
 

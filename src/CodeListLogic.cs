@@ -31,9 +31,9 @@ namespace torrelio
             // matching row.
             Hashtable hash = (Hashtable)selectList[lstCode.SelectedIndex];
             if(myForm.parentMode){
-                // In parent mode only the child code is returned, and hanNm keeps its previous
-                // value.
+                // In parent mode the child code is returned.
                 myForm.hanCd = hash[CodeUtil.id_c_han_cd].ToString();
+                myForm.hanNm = hash[CodeUtil.id_han_nm].ToString();
             }else{
                 myForm.hanCd = hash[CodeUtil.id_han_cd].ToString();
                 myForm.hanNm = hash[CodeUtil.id_han_nm].ToString();

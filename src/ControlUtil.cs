@@ -189,9 +189,8 @@ namespace torrelio
                     if (double.TryParse(nValue, out nVal))
                     {
                         string sForm = "#,##0";
-                        // DECIMAL has no comma and no fixed decimal places; "#0" rounds to an
-                        // integer, so 12.5 is shown as "12" or "13" rather than "12.5".
-                        if (_textKind == TextKinds.DECIMAL) sForm = "#0";
+                        // DECIMAL has no comma and no fixed decimal places: its digits are
+                        // shown as entered, so 12.5 stays "12.5".
                         if (_textKind == TextKinds.DOUBLE1) sForm = "#,##0.0";
                         if (_textKind == TextKinds.DOUBLE2) sForm = "#,##0.00";
                         if (_textKind == TextKinds.DOUBLE3) sForm = "#,##0.000";
@@ -201,7 +200,7 @@ namespace torrelio
 
                         // Formatting uses the current culture's separators; for example 1234.5
                         // with DOUBLE2 and prefix "¥" gives "¥1,234.50".
-                        nValue = sPrefix + nVal.ToString(sForm);
+                        nValue = sPrefix + (_textKind == TextKinds.DECIMAL ? nValue.Replace(",", "") : nVal.ToString(sForm));
                     }
                 }else if (_textKind == TextKinds.DATE)
                 {
@@ -220,6 +219,7 @@ namespace torrelio
                 else if (_textKind == TextKinds.TIME)
                 {
                     //  時刻の場合
+                    nValue = nValue.Replace(":", "");
                     nValue = nValue.Substring(0, 2) + ":" + nValue.Substring(2, 2);
                 }
                 else if (_textKind == TextKinds.WAREKI)

@@ -89,6 +89,14 @@ namespace torrelio.Tests
             return null;
         }
 
+        /// <summary>Moves the focus to a control, as Tab or a click would, and lets the events run.</summary>
+        public static bool Focus(Control c)
+        {
+            c.Focus();
+            Application.DoEvents();
+            return c.Focused;
+        }
+
         private static bool isMessageBox(Form f)
         {
             return f.GetType().Name.Contains("MessageBox");
