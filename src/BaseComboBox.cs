@@ -236,8 +236,13 @@ namespace torrelio
                     try
                     {
                         // An empty string clears the selection instead of looking up a code. An
-                        // unknown code or a failed cast is swallowed by the catch below.
-                        if (!string.Empty.Equals(value))
+                        // unknown code or a failed cast is swallowed by the catch below. Without a
+                        // code division the items are plain strings, so the item itself is selected.
+                        if (!string.Empty.Equals(value) && string.IsNullOrEmpty(CodeKbn))
+                        {
+                            this.SelectedItem = value;
+                        }
+                        else if (!string.Empty.Equals(value))
                         {
                             this.SelectedValue = value;
                         }

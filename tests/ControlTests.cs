@@ -152,5 +152,180 @@ namespace torrelio.Tests
             Assert.False(shown.isSelected);
             Assert.Equal("20260101", text.Text);
         }
+
+        [Fact]
+        public void CodeBoxShowsNameAndPicksFromChildList()
+        {
+            BaseTextBox bumon = box("bumon_cd", ControlUtil.TextKinds.FREE);
+            BaseLabel bumonNm = add(new BaseLabel(), "bumon_nm");
+            bumon.CodeKbn = "BUMON";
+            bumon.NameObject = bumonNm;
+            BaseTextBox ka = box("ka_cd", ControlUtil.TextKinds.FREE);
+            BaseLabel kaNm = add(new BaseLabel(), "ka_nm");
+            ka.CodeKbn = "KA";
+            ka.NameObject = kaNm;
+            ka.ParentCode = bumon;
+            BaseTextBox other = box("other", ControlUtil.TextKinds.FREE);
+            show();
+            enter(bumon, "99", other);
+            Assert.Equal("", bumonNm.Text);
+            enter(bumon, "10", other);
+            Assert.Equal("営業部", bumonNm.Text);
+
+            int listed = 0;
+            Ui.On<CodeListForm>(f => { listed = f.lstCode.Items.Count; f.lstCode.SelectedIndex = 1; Ui.Key(f.lstCode, Keys.Return); });
+            Ui.Focus(ka);
+            Ui.Key(ka, Keys.Down);
+            Ui.Focus(other);
+            Assert.Equal(2, listed);
+            Assert.Equal("02", ka.Text);
+            Assert.Equal("営業二課", kaNm.Text);
+        }
+
+        [Fact]
+        public void SearchIdRaisesItemSearch()
+        {
+            BaseTextBox cust = box("customer_cd", ControlUtil.TextKinds.FREE);
+            cust.SearchId = "customer";
+            SearchButton button = add(new SearchButton(), "btnSearch");
+            button.LinkObject = cust;
+            string raised = "";
+            form.ItemSearch += delegate(object s, ItemSearchEventArgs e) { raised += e.ObjectId + ":" + e.SearchId + " "; };
+            show();
+            Ui.Focus(cust);
+            Ui.Key(cust, Keys.Down);
+            button.PerformClick();
+            Assert.Equal("customer_cd:customer customer_cd:customer ", raised);
+        }
+
+        [Fact]
+        public void CodeListFiltersByHintAndEscPicksNothing()
+        {
+            BaseTextBox bumon = box("bumon_cd", ControlUtil.TextKinds.FREE);
+            bumon.CodeKbn = "BUMON";
+            bumon.CodeHintMode = true;
+            show();
+            bumon.Text = "2";
+            int listed = 0;
+            Ui.On<CodeListForm>(f => { listed = f.lstCode.Items.Count; Ui.Key(f.lstCode, Keys.Escape); });
+            bumon.searchCode();
+            Assert.Equal(1, listed);
+            Assert.Equal("2", bumon.Text);
+        }
+
+        [Fact]
+        public void CodeListButtonWritesChildName()
+        {
+            BaseTextBox bumon = box("bumon_cd", ControlUtil.TextKinds.FREE);
+            BaseTextBox kaNm = box("ka_nm", ControlUtil.TextKinds.FREE);
+            CodeListButton button = add(new CodeListButton(), "btnKa");
+            button.CodeKbn = "KA";
+            button.ParentCode = bumon;
+            button.LinkObject = kaNm;
+            show();
+            bumon.Text = "20";
+            Ui.On<CodeListForm>(f => { Ui.Key(f.lstCode, Keys.Return); });
+            button.PerformClick();
+            Assert.Equal("庶務課", kaNm.Text);
+        }
+
+        [Fact]
+        public void ComboListsCodesAndRefreshesItsChild()
+        {
+            BaseComboBox bumon = add(new BaseComboBox(), "bumon_cd");
+            bumon.CodeKbn = "BUMON";
+            BaseComboBox ka = add(new BaseComboBox(), "ka_cd");
+            ka.CodeKbn = "KA";
+            ka.ParentCode = bumon;
+            BaseComboBox plain = add(new BaseComboBox(), "plain");
+            plain.Items.AddRange(new object[] { "A", "B" });
+            show();
+            form.setObjectString("bumon_cd", "20");
+            Assert.Equal("総務部", bumon.Text);
+            Assert.Equal("20", form.getObjectString("bumon_cd"));
+            Assert.Equal(1, ka.Items.Count);
+            form.setObjectString("bumon_cd", "10");
+            Assert.Equal(2, ka.Items.Count);
+            form.setObjectString("ka_cd", "02");
+            Assert.Equal("営業二課", ka.Text);
+            form.setObjectString("plain", "B");
+            Assert.Equal("B", form.getObjectString("plain"));
+        }
+
+        [Fact]
+        public void StrictComboRejectsUnknownName()
+        {
+            BaseComboBox bumon = add(new BaseComboBox(), "bumon_cd");
+            bumon.CodeKbn = "BUMON";
+            bumon.DropDownStyle = ComboBoxStyle.DropDown;
+            bumon.StrictMode = true;
+            BaseTextBox other = box("other", ControlUtil.TextKinds.FREE);
+            show();
+            Ui.Focus(bumon);
+            bumon.Text = "nowhere";
+            Ui.Focus(other);
+            Assert.Contains("入力値が範囲外です。", string.Join("|", Ui.Shown));
+            Assert.False(bumon.checkInput());
+            Ui.Focus(bumon);
+            bumon.Text = "総務部";
+            Ui.Focus(other);
+            Assert.Equal("20", bumon.Value);
+        }
+
+        [Fact]
+        public void CheckBoxLabelAndButtonsFollowTheForm()
+        {
+            BaseCheckBox chk = add(new BaseCheckBox(), "flag");
+            BaseLabel label = add(new BaseLabel(), "amount");
+            label.TextKind = ControlUtil.TextKinds.NUMBER;
+            BaseTextBox text = box("memo", ControlUtil.TextKinds.FREE);
+            BaseButton cancel = add(new BaseButton(), "btnCancel");
+            cancel.NoCheckFlg = true;
+            bool noCheck = false;
+            cancel.Click += delegate { noCheck = form.isNoCheckState(); };
+            show();
+            form.setObjectString("flag", "1");
+            form.setObjectString("amount", "12345");
+            Assert.True(chk.Checked);
+            Assert.Equal("12,345", label.Text);
+            Assert.Equal("12345", form.getObjectString("amount"));
+            Ui.Focus(text);
+            Ui.Focus(cancel);
+            cancel.PerformClick();
+            Application.DoEvents();
+            Assert.True(noCheck);
+            Assert.True(text.Focused);
+        }
+
+        [Fact]
+        public void FocusColourAndGroups()
+        {
+            BaseTextBox a = box("a", ControlUtil.TextKinds.FREE);
+            BaseTextBox b = box("b", ControlUtil.TextKinds.FREE);
+            a.GroupId = "g";
+            BaseCheckBox c = add(new BaseCheckBox(), "c");
+            c.GroupId = "g";
+            show();
+            Ui.Focus(b);
+            System.Drawing.Color before = a.BackColor;
+            Ui.Focus(a);
+            Assert.NotEqual(before, a.BackColor);
+            Ui.Focus(b);
+            Assert.Equal(before, a.BackColor);
+
+            a.Text = "x";
+            c.Checked = true;
+            b.Text = "y";
+            form.clearGroup("g");
+            Assert.Equal("", a.Text);
+            Assert.False(c.Checked);
+            Assert.Equal("y", b.Text);
+            form.lockGroup("g", false);
+            Assert.False(a.Enabled);
+            Assert.False(c.Enabled);
+            form.showGroup("g", false);
+            Assert.False(c.Visible);
+            Assert.True(b.Visible);
+        }
     }
 }
