@@ -252,8 +252,24 @@ namespace torrelio
                 string cacheValue = saveValue;
                 saveValue = null;
 
-                // Conversion, defaulting and the form's validation and check hooks run only when
-                // the text has changed since Enter.
+                // As in BaseTextBox, the default is filled before the change test, so a filled-in
+                // default counts as a change.
+                if (this.AutoDefaultMode)
+                {
+                    // An empty box gets DefaultValue, or today's date when no default is set.
+                    if ("".Equals(this.Text))
+                    {
+                        string addString = this.DefaultValue;
+                        if ("".Equals(addString))
+                        {
+                            addString = DateTime.Now.ToString("yyyyMMdd");
+                        }
+                        this.Text = addString;
+                    }
+                }
+
+                // Conversion and the form's validation and check hooks run only when the text has
+                // changed since Enter.
                 if (!this.Text.Equals(cacheValue))
                 {
 
@@ -265,20 +281,6 @@ namespace torrelio
                         if (text.Length == 6)
                         {
                             this.Text = "20" + text;
-                        }
-                    }
-
-                    if (this.AutoDefaultMode)
-                    {
-                        // An empty box gets DefaultValue, or today's date when no default is set.
-                        if ("".Equals(this.Text))
-                        {
-                            string addString = this.DefaultValue;
-                            if ("".Equals(addString))
-                            {
-                                addString = DateTime.Now.ToString("yyyyMMdd");
-                            }
-                            this.Text = addString;
                         }
                     }
 

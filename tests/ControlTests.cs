@@ -327,5 +327,81 @@ namespace torrelio.Tests
             Assert.False(c.Visible);
             Assert.True(b.Visible);
         }
+
+        [Fact]
+        public void InputAidsCutFillAndForward()
+        {
+            BaseTextBox bytes = box("bytes", ControlUtil.TextKinds.FREE);
+            bytes.ByteMode = true;
+            bytes.MaxLength = 4;
+            BaseTextBox upper = box("upper", ControlUtil.TextKinds.FREE);
+            upper.ToUpper = true;
+            BaseTextBox filled = box("filled", ControlUtil.TextKinds.FREE);
+            filled.AutoDefaultMode = true;
+            filled.DefaultValue = "X";
+            BaseTextBox forward = box("forward", ControlUtil.TextKinds.FREE);
+            BaseTextBox from = box("from_cd", ControlUtil.TextKinds.FREE);
+            BaseTextBox to = box("to_cd", ControlUtil.TextKinds.FREE);
+            show();
+            form.addRangePair(new string[] { "from_cd" }, new string[] { "to_cd" });
+            bytes.Text = "あいう";
+            Assert.Equal("あい", bytes.Text);
+            enter(upper, "abc", filled);
+            Assert.Equal("ABC", upper.Text);
+            Ui.Focus(forward);
+            Assert.Equal("X", filled.Text);
+            from.Text = "10";
+            Ui.Focus(to);
+            Assert.Equal("10", to.Text);
+        }
+
+        [Fact]
+        public void EmptyRequiredFieldIsCaughtOnTheNextBox()
+        {
+            GlobalInf.checkInputNeed = true;
+            try
+            {
+                BaseTextBox name = box("customer_nm", ControlUtil.TextKinds.FREE);
+                BaseTextBox next = box("memo", ControlUtil.TextKinds.FREE);
+                show();
+                Ui.Focus(name);
+                Ui.Focus(next);
+                Assert.Contains("得意先名を入力してください。", string.Join("|", Ui.Shown));
+            }
+            finally
+            {
+                GlobalInf.checkInputNeed = false;
+            }
+        }
+
+        [Fact]
+        public void DateBoxTakesExceptionsShortYearsAndDefault()
+        {
+            BaseDateTime date = add(new BaseDateTime(), "order_date");
+            date.ExceptValues = "[99999999]";
+            BaseDateTime filled = add(new BaseDateTime(), "ship_date");
+            filled.AutoDefaultMode = true;
+            filled.DefaultValue = "20260101";
+            BaseTextBox other = box("other", ControlUtil.TextKinds.FREE);
+            show();
+            Ui.Focus(date);
+            date.setString("20261332");
+            Assert.False(date.checkInput());
+            date.setString("99999999");
+            Assert.True(date.checkInput());
+            GlobalInf.date6mode = true;
+            try
+            {
+                date.Text = "260305";
+                Ui.Focus(filled);
+                Assert.Equal("20260305", date.getString());
+            }
+            finally
+            {
+                GlobalInf.date6mode = false;
+            }
+            Ui.Focus(other);
+            Assert.Equal("20260101", filled.getString());
+        }
     }
 }
