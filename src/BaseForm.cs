@@ -1312,8 +1312,11 @@ namespace torrelio
                     }
                     // 入力項目を、クリアする
                     baseItem.Value = String.Empty;
-                    // 再validated
-                    baseItem.bindName();
+                    // 再validated（名称の表示先がある場合）
+                    if (baseItem.NameObject != null)
+                    {
+                        baseItem.bindName();
+                    }
                 }
                 else if (cItem is BaseComboBox)
                 {

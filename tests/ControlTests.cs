@@ -403,5 +403,28 @@ namespace torrelio.Tests
             Ui.Focus(other);
             Assert.Equal("20260101", filled.getString());
         }
+
+        [Fact]
+        public void ParentChangeClearsChildBoxAndTypedComboNameRunsItsRule()
+        {
+            BaseTextBox parent = box("bumon_cd", ControlUtil.TextKinds.FREE);
+            BaseTextBox child = box("ka_cd", ControlUtil.TextKinds.FREE);
+            child.CodeKbn = "KA";
+            child.ParentCode = parent;
+            BaseComboBox combo = add(new BaseComboBox(), "pick");
+            combo.CodeKbn = "BUMON";
+            combo.DropDownStyle = ComboBoxStyle.DropDown;
+            BaseTextBox other = box("other", ControlUtil.TextKinds.FREE);
+            show();
+            child.Text = "01";
+            form.setObjectString("bumon_cd", "10");
+            Assert.Equal("", child.Text);
+            form.inputChanged(false);
+            Ui.Focus(combo);
+            combo.Text = "総務部";
+            Ui.Focus(other);
+            Assert.Equal("20", combo.Value);
+            Assert.True(form.ChangeFlg);
+        }
     }
 }
