@@ -50,7 +50,10 @@ namespace torrelio.Tests
             form.bumon_cd.Value = "10";
             form.order_date.setString("20261214");
             addLine("1", "bolt", "3", "2.5");
+            string keyAtCreating = null;
+            form.KeyCreating += delegate { keyAtCreating = form.getSessionString("order_no"); };
             Assert.True(form.logic.regist(false, false, false));
+            Assert.Equal(form.order_no.Value, keyAtCreating);
 
             Hashtable head = (Hashtable)rows("select * from t_order")[0];
             int orderNo = Convert.ToInt32(head["order_no"]);
@@ -137,6 +140,31 @@ namespace torrelio.Tests
             Assert.Equal(EntryInf.MODE.NEW, form.entryMode);
             Assert.Equal("", form.order_no.Value);
             Assert.Equal("copied", form.customer_nm.Value);
+        }
+
+        [Fact]
+        public void UnknownCodeFailsTheSaveCheck()
+        {
+            form.customer_nm.Value = "ACME";
+            form.bumon_cd.Value = "99";
+            Assert.False(form.logic.regist(false, false, false));
+            Assert.Contains("部門の入力に誤りがあります。", string.Join("|", Ui.Shown));
+            Assert.Empty(rows("select * from t_order"));
+        }
+
+        [Fact]
+        public void EnteredKeyRaisesKeyValidated()
+        {
+            string key = null;
+            form.KeyValidated += delegate(object s, KeyValidatedEventArgs e) { key = e.Message; };
+            db.executeCommit("insert into t_order (order_no, customer_nm) values (5, 'five')");
+            form.logic.modeRef();
+            form.order_no.Value = "5";
+            form.logic.search();
+            Assert.True(Ui.Focus(form.order_no), "key");
+            form.order_no.Text = "6";
+            Assert.True(Ui.Focus(form.btnF01), "button");
+            Assert.Equal("order_no", key);
         }
     }
 }
