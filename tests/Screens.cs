@@ -37,6 +37,8 @@ namespace torrelio.Tests
             btnF01.Click += delegate { logic.modeNew(); };
             Dispatch += delegate(object s, DispatchEventArgs e) { dispatched.Add(string.Join(",", e.paramAry)); };
             dtl.NewRow += delegate(object s, NewRowEventArgs e) { e.DefaultValues["qty"] = "1"; };
+            ItemSearch += delegate(object s, ItemSearchEventArgs e) { logic.searchItem(e.ObjectId, e.SearchId); };
+            dtl.GridItemSearch += delegate(object s, GridItemSearchEventArgs e) { logic.searchGridItem(e.FieldId, e.ColId, e.SearchId, e.EventId); };
             Load += delegate { logic.init(); };
             FormClosing += delegate(object s, FormClosingEventArgs e) { logic.trapClosing(e); };
         }
@@ -47,6 +49,10 @@ namespace torrelio.Tests
         public OrderEntryLogic(BaseEntryForm form) : base(form) { }
         protected override void beginEntryNew() { }
         protected override void beginEntryUpd() { }
+        protected override ISearchForm getSearchForm(string procId)
+        {
+            return "order".Equals(procId) ? new OrderSearchForm() : null;
+        }
     }
 
     /// <summary>An application's order search screen: a condition field and a checked result list.</summary>

@@ -72,6 +72,28 @@ namespace torrelio.Tests
             Assert.Equal("900003", caller.pick());
         }
 
+        [Fact]
+        public void LookupsFillTheFieldAndTheGridCell()
+        {
+            OrderEntryForm entry = Ui.Show(new OrderEntryForm());
+            Ui.On<OrderSearchForm>(f => { f.bumon_cd.Value = "20"; f.logic.search(); f.list.CurrentCell = f.list.Rows[0].Cells["order_no"]; f.logic.select(); });
+            Ui.On<OrderSearchForm>(f => { f.bumon_cd.Value = "20"; f.logic.search(); f.list.CurrentCell = f.list.Rows[0].Cells["order_no"]; f.logic.select(); });
+            entry.customer_nm.SearchId = "order";
+            Ui.Focus(entry.customer_nm);
+            entry.logic.searchEvent();
+            Assert.Equal("900003", entry.customer_nm.Value);
+
+            int r = entry.dtl.Rows.Add();
+            entry.dtl.Rows[r].Cells["qty"].Value = "2";
+            Ui.Focus(entry.dtl);
+            entry.dtl.CurrentCell = entry.dtl.Rows[r].Cells["price"];
+            entry.logic.searchEvent();
+            Assert.Equal("900003", entry.dtl.Rows[r].Cells["price"].Value);
+            Assert.Equal("1800006", entry.dtl.Rows[r].Cells["amount"].Value);
+            entry.ChangeFlg = false;
+            entry.Dispose();
+        }
+
         /// <summary>A screen logic that opens the search screen as its lookup.</summary>
         class PickingLogic : BaseSimpleLogic
         {
