@@ -22,8 +22,8 @@ namespace torrelio
             StringBuilder result = new StringBuilder();
 
             // Beyond depth 4 an empty string is returned, which also ends cycles between objects
-            // that point back at each other.
-            if (recursion < 5) // protects against excessive recursion
+            // that point back at each other. A null object, such as no parameters, dumps nothing.
+            if (recursion < 5 && obj != null) // protects against excessive recursion
             {
                 Type t   = obj.GetType();
                 PropertyInfo[] properties = t.GetProperties();
