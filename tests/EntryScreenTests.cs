@@ -153,18 +153,18 @@ namespace torrelio.Tests
         }
 
         [Fact]
-        public void EnteredKeyRaisesKeyValidated()
+        public void TypedKeyRaisesKeyValidatedAndTheScreenSearches()
         {
-            string key = null;
-            form.KeyValidated += delegate(object s, KeyValidatedEventArgs e) { key = e.Message; };
             db.executeCommit("insert into t_order (order_no, customer_nm) values (5, 'five')");
+            form.KeyValidated += delegate { form.logic.search(); };
             form.logic.modeRef();
-            form.order_no.Value = "5";
-            form.logic.search();
+            Assert.False(form.customer_nm.Enabled);
             Assert.True(Ui.Focus(form.order_no), "key");
-            form.order_no.Text = "6";
-            Assert.True(Ui.Focus(form.btnF01), "button");
-            Assert.Equal("order_no", key);
+            form.order_no.Text = "5";
+            Ui.Focus(form.btnF01);
+            Assert.Equal(EntryInf.MODE.UPD, form.entryMode);
+            Assert.Equal("five", form.customer_nm.Value);
+            Assert.False(form.order_no.Enabled);
         }
     }
 }
