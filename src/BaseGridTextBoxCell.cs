@@ -46,7 +46,9 @@ namespace torrelio
                         dataGridViewCellStyle);
 
                 // 拡張したコントロールを初期化
-                BaseGridTextBoxEditingControl e = (BaseGridTextBoxEditingControl)DataGridView.EditingControl;
+                // EditingControl can be another type (Mono keeps its own text editor), so the cast
+                // is checked before use.
+                BaseGridTextBoxEditingControl e = DataGridView.EditingControl as BaseGridTextBoxEditingControl;
                 if (e != null){
 			BaseGridTextBoxColumn m = (BaseGridTextBoxColumn)this.OwningColumn;
 			e.MaxLength = m.MaxInputLength;

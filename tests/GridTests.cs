@@ -83,5 +83,60 @@ namespace torrelio.Tests
             form.logic.clearList("dtl");
             Assert.Equal(0, form.dtl.RowCount);
         }
+
+        [Fact]
+        public void CellRulesLockByRowAndCellCheckCanReject()
+        {
+            int r0 = addLine("free", "1");
+            int r1 = addLine("paid", "1");
+            Assert.False(form.dtl.Rows[r0].Cells["price"].ReadOnly);
+            Assert.True(form.dtl.Rows[r1].Cells["price"].ReadOnly);
+            form.dtl.setAllRowsValue(new System.Collections.Hashtable { { "item_nm", "free" } });
+            form.logic.raiseListFieldAllEvent("dtl", "item_nm");
+            Assert.False(form.dtl.Rows[r1].Cells["price"].ReadOnly);
+
+            form.dtl.GridItemCheck += delegate(object s, GridItemCheckEventArgs e)
+            {
+                if (e.ColId == "qty" && "0".Equals(e.CheckedValue)) e.errorFlg = true;
+            };
+            Ui.Focus(form.dtl);
+            form.dtl.CurrentCell = form.dtl.Rows[r0].Cells["qty"];
+            form.dtl.BeginEdit(true);
+            form.dtl.EditingControl.Text = "0";
+            form.dtl.CurrentCell = form.dtl.Rows[r0].Cells["price"];
+            Assert.Equal("qty", form.dtl.CurrentCell.OwningColumn.Name);
+        }
+
+        [Fact]
+        public void EnterMovesToTheNextEditableCell()
+        {
+            addLine("a", "1");
+            Ui.Focus(form.dtl);
+            form.dtl.CurrentCell = form.dtl.Rows[0].Cells["price"];
+            typeof(DataGridView).GetMethod("ProcessDataGridViewKey", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(form.dtl, new object[] { new KeyEventArgs(Keys.Enter) });
+            Assert.Equal(1, form.dtl.CurrentCell.RowIndex);
+            Assert.Equal("line_no", form.dtl.CurrentCell.OwningColumn.Name);
+        }
+
+        [Fact]
+        public void AppendedRowTakesNewRowDefaultsAndOleSearchLoads()
+        {
+            form.logic.setListFieldAppendRow("dtl", new System.Collections.Hashtable { { "item_nm", "x" } });
+            System.Collections.ArrayList rows = form.logic.getListFieldAllRowsValue("dtl", new string[] { "item_nm", "qty" });
+            Assert.Single(rows);
+            Assert.Equal("1", ((System.Collections.Hashtable)rows[0])["qty"]);
+            form.logic.setListColVisible("dtl", new string[] { "price" }, false, true);
+            Assert.False(form.dtl.Columns["price"].Visible);
+
+            AppLogic db = new AppLogic();
+            db.executeCommit("delete from t_order_dtl");
+            db.executeCommit("insert into t_order_dtl (order_no, line_no, item_nm, qty) values (77, 1, 'ole', 2)");
+            form.setSessionLocalString("order_no", "77");
+            form.logic.searchOleGrid("dtl", false, true);
+            Assert.Equal(1, form.dtl.RowCount);
+            Assert.Equal(0, form.logic.getListFieldMatchRow("dtl", "item_nm", "ole"));
+            db.executeCommit("delete from t_order_dtl");
+        }
     }
 }
