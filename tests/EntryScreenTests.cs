@@ -166,5 +166,17 @@ namespace torrelio.Tests
             Assert.Equal("five", form.customer_nm.Value);
             Assert.False(form.order_no.Enabled);
         }
+
+        [Fact]
+        public void DeleteEndRemovesTheOrderAndClosesTheScreen()
+        {
+            db.executeCommit("insert into t_order (order_no, customer_nm) values (8, 'gone')");
+            form.logic.modeRef();
+            form.order_no.Value = "8";
+            form.logic.search();
+            form.logic.deleteEnd(false);
+            Assert.Empty(rows("select * from t_order"));
+            Assert.False(form.Visible);
+        }
     }
 }

@@ -94,6 +94,18 @@ namespace torrelio.Tests
             entry.Dispose();
         }
 
+        [Fact]
+        public void ChangedListRowsAreSavedByRegist()
+        {
+            form.bumon_cd.Value = "10";
+            form.logic.search();
+            form.list.Rows[0].Cells["customer_nm"].Value = "renamed";
+            form.logic.regist(false, false, true);
+            Assert.Equal("renamed", ((Hashtable)db.selectDb("select customer_nm from t_order where order_no = 900001")[0])["customer_nm"]);
+            Assert.Equal("b", ((Hashtable)db.selectDb("select customer_nm from t_order where order_no = 900002")[0])["customer_nm"]);
+            Assert.Equal("renamed", form.list.Rows[0].Cells["customer_nm"].Value);
+        }
+
         /// <summary>A screen logic that opens the search screen as its lookup.</summary>
         class PickingLogic : BaseSimpleLogic
         {
