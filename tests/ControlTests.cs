@@ -143,11 +143,13 @@ namespace torrelio.Tests
         {
             BaseTextBox text = add(new BaseTextBox(), "order_date");
             text.TextKind = ControlUtil.TextKinds.DATE;
+            CalendarButton button = add(new CalendarButton(), "btnCal");
+            button.LinkControl = text;
             show();
             text.Text = "20260101";
             CalendarForm shown = null;
             Ui.On<CalendarForm>(f => { shown = f; Ui.Key(f, Keys.Escape); });
-            text.showCalendar();
+            button.PerformClick();
             Assert.NotNull(shown);
             Assert.False(shown.isSelected);
             Assert.Equal("20260101", text.Text);

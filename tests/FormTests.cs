@@ -62,6 +62,16 @@ namespace torrelio.Tests
             Assert.Equal("1350", run("rateless", "500", "3", "10"));
             Assert.Equal("総務部", run("dget", "20", "", ""));
             Assert.Equal("", run("dget", "99", "", ""));
+            AppLogic db = new AppLogic();
+            db.executeCommit("insert into m_ope_kind (ope_kind, ope_kind_nm) values ('9', 'spaced  ')");
+            try
+            {
+                Assert.Equal("spaced  ", run("dgetd", "9", "", ""));
+            }
+            finally
+            {
+                db.executeCommit("delete from m_ope_kind where ope_kind = '9'");
+            }
             r.Text = "kept";
             form.actionEvent("setn");
             Assert.Equal("kept", r.Text);
