@@ -556,14 +556,14 @@ namespace torrelio
 
         public void moveFirstCell(bool newLineMode)
         {
-            if (Rows.Count == 0 || (Rows.Count == 1 && Rows[0].IsNewRow && !AllowUserToAddRows))
+            // 入力がない場合は、新規行を追加する
+            if (RowCount == 0 && newLineMode)
             {
-                if (!newLineMode)
-                {
-                    return;
-                }
-                Rows.Add();
-                raiseNewRow(Rows[0]);
+                raiseNewRow(Rows[Rows.Add()]);
+            }
+            if (Rows.Count == 0)
+            {
+                return;
             }
             foreach (DataGridViewColumn col in Columns)
             {

@@ -108,6 +108,17 @@ namespace torrelio.Tests
         }
 
         [Fact]
+        public void NewModeStartsOnTheFirstCellOfANewLine()
+        {
+            form.logic.newLines = true;
+            form.logic.modeNew();
+            Assert.Equal(1, form.dtl.RowCount);
+            Assert.Equal("1", form.dtl.Rows[0].Cells["qty"].Value);
+            Assert.Equal("line_no", form.dtl.CurrentCell.OwningColumn.Name);
+            Assert.False(form.ChangeFlg);
+        }
+
+        [Fact]
         public void EnterMovesToTheNextEditableCell()
         {
             addLine("a", "1");

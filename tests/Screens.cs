@@ -46,7 +46,9 @@ namespace torrelio.Tests
 
     public class OrderEntryLogic : BaseEntryLogic
     {
+        public bool newLines;
         public OrderEntryLogic(BaseEntryForm form) : base(form) { }
+        protected override bool isListNewLineMode() { return newLines; }
         protected override void beginEntryNew() { }
         protected override void beginEntryUpd() { }
         protected override ISearchForm getSearchForm(string procId)
