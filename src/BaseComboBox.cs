@@ -238,13 +238,16 @@ namespace torrelio
                         // An empty string clears the selection instead of looking up a code. An
                         // unknown code or a failed cast is swallowed by the catch below. Without a
                         // code division the items are plain strings, so the item itself is selected.
-                        if (!string.Empty.Equals(value) && string.IsNullOrEmpty(CodeKbn))
+                        if (!string.Empty.Equals(value))
                         {
-                            this.SelectedItem = value;
-                        }
-                        else if (!string.Empty.Equals(value))
-                        {
-                            this.SelectedValue = value;
+                            if (string.IsNullOrEmpty(CodeKbn))
+                            {
+                                this.SelectedItem = value;
+                            }
+                            else
+                            {
+                                this.SelectedValue = value;
+                            }
                         }
                         else
                         {
