@@ -1059,8 +1059,8 @@ namespace torrelio
         /// </summary>
         private void limitText()
         {
-            // Only in byte mode: text over MaxLength bytes is cut to MaxLength bytes and the caret
-            // goes to the end. The Text set raises TextChanged again, which then stops at the
+            // Only in byte mode: text over MaxLength bytes is cut, by whole characters, to at most
+            // MaxLength bytes and the caret goes to the end. The Text set raises TextChanged again, which then stops at the
             // length test.
             if (!_byteMode) 
             {
@@ -1079,7 +1079,12 @@ namespace torrelio
 
             
 
-            this.Text = BaseLogic.LeftB(Text, MaxLength);
+            string text = Text;
+            while (BaseLogic.lenByte(text) > MaxLength)
+            {
+                text = text.Substring(0, text.Length - 1);
+            }
+            this.Text = text;
             SelectionStart = this.Text.Length;
         }
 
