@@ -335,7 +335,7 @@ namespace torrelio.Tests
         {
             BaseTextBox bytes = box("bytes", ControlUtil.TextKinds.FREE);
             bytes.ByteMode = true;
-            bytes.MaxLength = 4;
+            bytes.MaxLength = 6;
             BaseTextBox upper = box("upper", ControlUtil.TextKinds.FREE);
             upper.ToUpper = true;
             BaseTextBox filled = box("filled", ControlUtil.TextKinds.FREE);
@@ -346,8 +346,8 @@ namespace torrelio.Tests
             BaseTextBox to = box("to_cd", ControlUtil.TextKinds.FREE);
             show();
             form.addRangePair(new string[] { "from_cd" }, new string[] { "to_cd" });
-            bytes.Text = "あいう";
-            Assert.Equal("あい", bytes.Text);
+            bytes.Text = "aあいう";
+            Assert.Equal("aあい", bytes.Text);
             enter(upper, "abc", filled);
             Assert.Equal("ABC", upper.Text);
             Ui.Focus(forward);
