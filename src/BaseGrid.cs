@@ -640,6 +640,14 @@ namespace torrelio
                 return;
             }
             DataGridViewRow row = Rows[e.RowIndex];
+            // upper の列は入力値を大文字にする（その設定で、この処理がもう一度呼ばれる）
+            BindColumn colInfo = colMap == null ? null : colMap[Columns[e.ColumnIndex].Name] as BindColumn;
+            string text = row.Cells[e.ColumnIndex].Value as string;
+            if (colInfo != null && colInfo.upperMode && text != null && text != text.ToUpper())
+            {
+                row.Cells[e.ColumnIndex].Value = text.ToUpper();
+                return;
+            }
             if (row.Tag is RowState)
             {
                 ((RowState)row.Tag).changed = true;
@@ -1050,7 +1058,9 @@ namespace torrelio
                 {
                     continue;
                 }
-                RowState state = row.Tag as RowState;
+                // 新規（複写を含む）では、読込時の行も新しいキーで追加する
+                RowState state = myForm is BaseEntryForm && ((BaseEntryForm)myForm).entryMode == EntryInf.MODE.NEW
+                    ? null : row.Tag as RowState;
                 string sql = null;
                 if (!row.Visible)
                 {

@@ -358,6 +358,17 @@ namespace torrelio.Tests
         }
 
         [Fact]
+        public void UpperGridColumnUpperCasesTheEnteredValue()
+        {
+            BaseGrid codes = add(new BaseGrid(), "codes");
+            show();
+            codes.configure();
+            int r = codes.Rows.Add();
+            codes.Rows[r].Cells["bumon_cd"].Value = "g02";
+            Assert.Equal("G02", codes.Rows[r].Cells["bumon_cd"].Value);
+        }
+
+        [Fact]
         public void EmptyRequiredFieldIsCaughtOnTheNextBox()
         {
             GlobalInf.checkInputNeed = true;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
@@ -133,6 +134,7 @@ namespace torrelio.Tests
         public void CopyNewKeepsValuesAndClearsTheKey()
         {
             db.executeCommit("insert into t_order (order_no, customer_nm) values (7, 'copied')");
+            db.executeCommit("insert into t_order_dtl (order_no, line_no, item_nm, qty) values (7, 1, 'a', 1), (7, 2, 'b', 2)");
             form.logic.modeRef();
             form.order_no.Value = "7";
             form.logic.search();
@@ -140,6 +142,10 @@ namespace torrelio.Tests
             Assert.Equal(EntryInf.MODE.NEW, form.entryMode);
             Assert.Equal("", form.order_no.Value);
             Assert.Equal("copied", form.customer_nm.Value);
+            form.dtl.Rows[0].Cells["qty"].Value = "7";
+            Assert.True(form.logic.regist(false, false, false));
+            Assert.Equal("1,2", string.Join(",", rows("select qty from t_order_dtl where order_no = 7 order by line_no").ToArray().Select(r => ((Hashtable)r)["qty"])));
+            Assert.Equal("7,2", string.Join(",", rows("select qty from t_order_dtl where order_no <> 7 order by line_no").ToArray().Select(r => ((Hashtable)r)["qty"])));
         }
 
         [Fact]

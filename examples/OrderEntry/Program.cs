@@ -28,6 +28,7 @@ namespace OrderEntry
             BaseTextBox customer_nm = new BaseTextBox();
             BaseLabel total = new BaseLabel();
             total.TextKind = ControlUtil.TextKinds.DECIMAL;
+            total.IsDynamic = true;
             BaseGrid dtl = new BaseGrid();
             dtl.Size = new Size(600, 200);
             place(order_no, "order_no", 10, 10);
