@@ -1052,15 +1052,15 @@ namespace torrelio
             EndEdit();
             BaseForm myForm = form;
             SortedList dbCfg = ConfigUtil.getDbConfig(bindTable);
+            // 新規（複写を含む）では、読込時の行も新しいキーで追加する
+            bool newMode = myForm is BaseEntryForm && ((BaseEntryForm)myForm).entryMode == EntryInf.MODE.NEW;
             foreach (DataGridViewRow row in Rows)
             {
                 if (row.IsNewRow)
                 {
                     continue;
                 }
-                // 新規（複写を含む）では、読込時の行も新しいキーで追加する
-                RowState state = myForm is BaseEntryForm && ((BaseEntryForm)myForm).entryMode == EntryInf.MODE.NEW
-                    ? null : row.Tag as RowState;
+                RowState state = newMode ? null : row.Tag as RowState;
                 string sql = null;
                 if (!row.Visible)
                 {

@@ -1060,8 +1060,8 @@ namespace torrelio
         private void limitText()
         {
             // Only in byte mode: text over MaxLength bytes is cut, by whole characters, to at most
-            // MaxLength bytes and the caret goes to the end. The Text set raises TextChanged again, which then stops at the
-            // length test.
+            // MaxLength bytes and the caret goes to the end. The Text set raises TextChanged again,
+            // which then stops at the length test.
             if (!_byteMode) 
             {
                 return;
