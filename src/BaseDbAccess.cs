@@ -1,8 +1,10 @@
 using System;
 using System.Collections;
 using System.Data;
+using System.Data.OleDb;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 
 /// <summary>
 ///     DBアクセスのベースクラス
@@ -53,8 +55,9 @@ public abstract class BaseDbAccess
 	/// </summary>
 	/// <param name="sql">SQL文</param>
 	/// <param name="colList">カラム情報配列リスト</param>
+	/// <param name="bindValues">SQL中の ? に順に渡す値（なければnull）</param>
 	/// <returns>問い合わせにより、取得したオブジェクト配列の配列リストを返す</returns>
-	public abstract ArrayList selectDb( string sql, ArrayList colList );
+	public abstract ArrayList selectDb( string sql, ArrayList colList, ArrayList bindValues );
 
 	/// <summary>
 	///  DB問い合わせを実行する。
@@ -62,7 +65,8 @@ public abstract class BaseDbAccess
 	/// <param name="sql">SQL文</param>
 	/// <param name="ds">問い合わせにより、取得したデータセット</param>
 	/// <param name="srcTable">問い合わせにより、取得したデータセットの対象テーブル名</param>
-	public abstract void selectDbSet( string sql, DataSet ds, string srcTable );
+	/// <param name="bindValues">SQL中の ? に順に渡す値（なければnull）</param>
+	public abstract void selectDbSet( string sql, DataSet ds, string srcTable, ArrayList bindValues );
 
 	/// <summary>
 	///  SQLを実行する。
@@ -76,8 +80,20 @@ public abstract class BaseDbAccess
 	/// </summary>
 	/// <param name="sql">SQL文</param>
 	/// <param name="binParamMap">バインディングマップデータ</param>
+	/// <param name="bindValues">SQL中の ? に順に渡す値（なければnull）</param>
 	/// <returns>SQLの成否</returns>
-	public abstract bool execute( string sql, Hashtable binParamMap );
+	public abstract bool execute( string sql, Hashtable binParamMap, ArrayList bindValues );
+
+	/// <summary>
+	///  getSqlFromFileが集めたバインド値を、コマンドのパラメータに順に加える。
+	/// </summary>
+	protected static void addBindValues( OleDbCommand cmd, ArrayList bindValues ) {
+		if( bindValues != null ) {
+			foreach( object value in bindValues ) {
+				cmd.Parameters.AddWithValue( "?", value );
+			}
+		}
+	}
 
 	/// <summary>
 	/// ログ出力
@@ -164,7 +180,8 @@ public abstract class BaseDbAccess
 	public ArrayList selectFile( string vPstrFileName, string vPstrID, string vPstrParam, Hashtable bindTbl, ArrayList colList ) {
 
 		// SQLファイルから取得したSQLの文字列で、DB問い合わせを実行し、結果を返す
-		return selectDb( getSqlFromFile( vPstrFileName, vPstrID, vPstrParam, bindTbl ), colList );
+		ArrayList bindValues = new ArrayList();
+		return selectDb( getSqlFromFile( vPstrFileName, vPstrID, vPstrParam, bindTbl, bindValues ), colList, bindValues );
 	}
 
 	/// <summary>
@@ -179,7 +196,8 @@ public abstract class BaseDbAccess
 	public void selectFileSet( string vPstrFileName, string vPstrID, string vPstrParam, Hashtable bindTbl, DataSet ds, string srcTable ) {
 
 		// SQLファイルから取得したSQLの文字列で、DB問い合わせを実行し、結果を返す
-		selectDbSet( getSqlFromFile( vPstrFileName, vPstrID, vPstrParam, bindTbl ), ds, srcTable );
+		ArrayList bindValues = new ArrayList();
+		selectDbSet( getSqlFromFile( vPstrFileName, vPstrID, vPstrParam, bindTbl, bindValues ), ds, srcTable, bindValues );
 	}
 
 	/// <summary>
@@ -193,7 +211,8 @@ public abstract class BaseDbAccess
 	public bool executeFile( string vPstrFileName, string vPstrID, string vPstrParam, Hashtable bindTbl ) {
 
 		// SQLファイルから取得したSQLの文字列で、SQL文を実行し、結果を返す
-		return execute( getSqlFromFile( vPstrFileName, vPstrID, vPstrParam, bindTbl ) );
+		ArrayList bindValues = new ArrayList();
+		return execute( getSqlFromFile( vPstrFileName, vPstrID, vPstrParam, bindTbl, bindValues ), null, bindValues );
 	}
 
 	// SQLファイルのあるディレクトリ名
@@ -207,8 +226,9 @@ public abstract class BaseDbAccess
 	/// <param name="vPstrID">セクション名</param>
 	/// <param name="vPstrParam">置換文字列（デリミタは擬似タブ文字）</param>
 	/// <param name="bindTbl">バインディング情報Table</param>
+	/// <param name="bindValues">:名前 を置き換えた ? の値を、出現順に受け取るリスト</param>
 	/// <returns>設定したSQL</returns>
-	public string getSqlFromFile( string vPstrFileName, string vPstrID, string vPstrParam, Hashtable bindTbl ){
+	public string getSqlFromFile( string vPstrFileName, string vPstrID, string vPstrParam, Hashtable bindTbl, ArrayList bindValues ){
 		string wstrNewSQL	= "";		// 戻り値用 
 		int wintCounter		= 0; 
 		string wstrFilePath	= null;		// SQLファイルのファイルパス用
@@ -329,14 +349,15 @@ public abstract class BaseDbAccess
 			}
 
 			if( bindTbl != null ) {
-				SortedList sortList = new SortedList();
-				foreach( string key in bindTbl.Keys ) {
-					string sortString = ( 10000 - key.Length ).ToString( "00000" ) + "/" + key;
-					sortList.Add( sortString, key );
-				}
-				foreach( string key in sortList.Values ) {
-					wstrWork = wstrWork.Replace( ":" + key, ( string )bindTbl[key] );
-				}
+				// :名前（':名前' も同じ）はパラメータ ? に置き換え、値は出現順に bindValues へ渡す
+				wstrWork = Regex.Replace( wstrWork, "':(\\w+)'|:(\\w+)", m => {
+					string key = m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value;
+					if( !bindTbl.ContainsKey( key ) ) {
+						return m.Value;
+					}
+					bindValues.Add( bindTbl[key] );
+					return "?";
+				} );
 			}
 
 			// 関数に戻り値として、SQLの文字列を返す

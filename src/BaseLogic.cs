@@ -86,8 +86,7 @@ namespace torrelio
 		{
 			// Connection rule shared by the query and commit helpers: with a transaction open,
 			// activeDb is reused and left connected; otherwise a connection is opened for this one
-			// call and closed before returning. If the call throws, that temporary connection is
-			// not disconnected here.
+			// call and closed before returning, also when the call throws.
 			BaseDbAccess db = activeDb;
 			bool autoCommit = false;
 			if(db == null)
@@ -95,12 +94,17 @@ namespace torrelio
 				db = connectDb();
 				autoCommit = true;
 			}
-			ArrayList result = db.selectDb(sql);
-			if(autoCommit)
+			try
 			{
-				db.disconnect();
+				return db.selectDb(sql);
 			}
-			return result;
+			finally
+			{
+				if(autoCommit)
+				{
+					db.disconnect();
+				}
+			}
 		}
 		
 		/**
@@ -115,12 +119,17 @@ namespace torrelio
 				db = connectDb();
 				autoCommit = true;
 			}
-			ArrayList result = db.selectFile(programId, sectionId, param, bindTbl, colList);
-			if(autoCommit)
+			try
 			{
-				db.disconnect();
+				return db.selectFile(programId, sectionId, param, bindTbl, colList);
 			}
-			return result;
+			finally
+			{
+				if(autoCommit)
+				{
+					db.disconnect();
+				}
+			}
 		}
 		
 		/**
@@ -152,10 +161,16 @@ namespace torrelio
 				db = connectDb();
 				autoCommit = true;
 			}
-			db.selectFileSet(programId, sectionId, param, bindTbl, ds, srcTable);
-			if(autoCommit)
+			try
 			{
-				db.disconnect();
+				db.selectFileSet(programId, sectionId, param, bindTbl, ds, srcTable);
+			}
+			finally
+			{
+				if(autoCommit)
+				{
+					db.disconnect();
+				}
 			}
 		}
 		
@@ -215,7 +230,7 @@ namespace torrelio
 		{
 			// Unlike executeCommit, this uses activeDb directly, so beginTran must have been
 			// called first; with no open transaction activeDb is null and the call throws.
-			return activeDb.execute(sql, binParamMap);
+			return activeDb.execute(sql, binParamMap, null);
 		}
 		
 		/**
@@ -256,12 +271,17 @@ namespace torrelio
 				autoCommit = true;
 			}
 			// SQLを実行
-			bool result = db.execute(sql, binParamMap);
-			if(autoCommit)
+			try
 			{
-				db.disconnect();
+				return db.execute(sql, binParamMap, null);
 			}
-			return result;
+			finally
+			{
+				if(autoCommit)
+				{
+					db.disconnect();
+				}
+			}
 		}
 		
 		/**
@@ -276,15 +296,28 @@ namespace torrelio
 				db = connectDb();
 				autoCommit = true;
 			}
-			// SQLを実行
-			db.beginTran();
-			bool result = db.executeFile(programId, sectionId, param, bindTbl);
-			db.commitTrans();
-			if(autoCommit)
+			// SQLを実行（beginTranで開いた呼び出し元のトランザクションは、その commitTran / rollbackTran に任せる）
+			try
 			{
-				db.disconnect();
+				if(autoCommit)
+				{
+					db.beginTran();
+				}
+				bool result = db.executeFile(programId, sectionId, param, bindTbl);
+				if(autoCommit)
+				{
+					db.commitTrans();
+				}
+				return result;
 			}
-			return result;
+			finally
+			{
+				if(autoCommit)
+				{
+					// 失敗してコミットしなかった分は、接続を閉じるとロールバックされる
+					db.disconnect();
+				}
+			}
 		}
 		
 		/**

@@ -53,6 +53,8 @@ public class DbAccess : BaseDbAccess
         }
         catch (Exception exc)
         {
+            // 開けなかった接続は残さず、次のconnectで開き直す
+            mclsConn = null;
             logoutput(exc.Message);
             throw new Exception(exc.Message, exc);
         }
@@ -63,10 +65,11 @@ public class DbAccess : BaseDbAccess
     {
         try
         {
-            // Throws if the connection was never opened. Any open transaction is not rolled back
-            // here.
+            // Throws if the connection was never opened. Closing ends any open transaction with
+            // the connection, so the next connect starts without one.
             mclsConn.Close();
             mclsConn = null;
+            mclsTran = null;
             if (debugMode)
             {
                 logoutput("disconnect");
@@ -146,12 +149,13 @@ public class DbAccess : BaseDbAccess
     /// <exception cref="Exception">例外エラー</exception>
     public override ArrayList selectDb(string sql)
     {
-        return selectDb(sql,null);
+        return selectDb(sql,null,null);
     }
 
-    public override ArrayList selectDb(string sql, ArrayList colList)
+    public override ArrayList selectDb(string sql, ArrayList colList, ArrayList bindValues)
     {
         OleDbCommand clsCmd = null;
+        OleDbDataReader clsDataReader = null;
         try
         {
             if (debugMode)
@@ -167,13 +171,14 @@ public class DbAccess : BaseDbAccess
 
             clsCmd.CommandText = sql;
             clsCmd.CommandType = CommandType.Text;
+            addBindValues(clsCmd, bindValues);
 
             // タイムアウトを設定 
             if (mintTimeOut >= 0)
             {
                 clsCmd.CommandTimeout = mintTimeOut;
             }
-            OleDbDataReader clsDataReader = clsCmd.ExecuteReader();
+            clsDataReader = clsCmd.ExecuteReader();
 
             ArrayList retList = new ArrayList();
             bool first = true;
@@ -184,7 +189,8 @@ public class DbAccess : BaseDbAccess
                 for (int i = 0; i <= clsDataReader.FieldCount - 1; i++)
                 {
                     // Column names are lower-cased as keys, so callers look up lower-case names.
-                    // Two columns whose names differ only in case make Add throw.
+                    // Two columns whose names differ only in case make Add throw; the reader and
+                    // command are closed below all the same.
                     dict.Add(clsDataReader.GetName(i).ToLower(), clsDataReader.GetValue(i));
                     // Original-case column names are added once, from the first row only. An empty
                     // result adds none.
@@ -210,6 +216,17 @@ public class DbAccess : BaseDbAccess
             logoutput("ERROR selectDb\n" + sql + "\n" + exc.Message);
             throw exc;
         }
+        finally
+        {
+            if (clsDataReader != null)
+            {
+                clsDataReader.Close();
+            }
+            if (clsCmd != null)
+            {
+                clsCmd.Dispose();
+            }
+        }
 
     }
 
@@ -217,7 +234,8 @@ public class DbAccess : BaseDbAccess
 	public override void selectDbSet(
 		string sql,
 		DataSet ds,
-		string srcTable)
+		string srcTable,
+		ArrayList bindValues)
 	{
 		OleDbCommand clsCmd = null;
 		try
@@ -235,6 +253,7 @@ public class DbAccess : BaseDbAccess
 
 			clsCmd.CommandText = sql;
 			clsCmd.CommandType = CommandType.Text;
+			addBindValues(clsCmd, bindValues);
 
 			// タイムアウトを設定 
 			if (mintTimeOut >= 0) 
@@ -256,6 +275,13 @@ public class DbAccess : BaseDbAccess
 			logoutput("ERROR selectDb\n" + sql + "\n" + exc.Message);
 			throw exc;
 		}
+		finally
+		{
+			if (clsCmd != null)
+			{
+				clsCmd.Dispose();
+			}
+		}
 
 	}
 
@@ -266,11 +292,11 @@ public class DbAccess : BaseDbAccess
     /// <exception cref="Exception">例外エラー</exception>
     public override bool execute(string sql)
     {
-        return execute(sql,null);
+        return execute(sql,null,null);
     }
 
 
-    public override bool execute(string sql, Hashtable binParamMap)
+    public override bool execute(string sql, Hashtable binParamMap, ArrayList bindValues)
     {
 
         OleDbCommand clsCmd = null;
@@ -291,6 +317,7 @@ public class DbAccess : BaseDbAccess
 
             clsCmd.CommandText = sql;
             clsCmd.CommandType = CommandType.Text;
+            addBindValues(clsCmd, bindValues);
 
 
             if (mintTimeOut >= 0)
@@ -313,7 +340,10 @@ public class DbAccess : BaseDbAccess
         }
         finally
         {
-            clsCmd = null;
+            if (clsCmd != null)
+            {
+                clsCmd.Dispose();
+            }
         }
         return true;
     }

@@ -35,10 +35,15 @@ namespace torrelio
         {
             DbAccess myAccess = connectDb();
 
-            ArrayList list = myAccess.selectDb(sql);
-            // The connection is not closed when selectDb throws.
-            myAccess.disconnect();
-            return list;
+            try
+            {
+                return myAccess.selectDb(sql);
+            }
+            finally
+            {
+                // The connection is closed also when selectDb throws.
+                myAccess.disconnect();
+            }
         }
 
         /// <summary>

@@ -34,6 +34,8 @@ public class OleDbAccess : BaseDbAccess
         }
         catch (Exception e)
         {
+            // A connection that failed to open is dropped, so the next connect opens a new one.
+            mclsConn = null;
             logoutput(e.Message);
             // The message is logged before rethrowing so a failed open is recorded even if the
             // caller swallows the exception.
@@ -46,9 +48,11 @@ public class OleDbAccess : BaseDbAccess
         try
         {
             mclsConn.Close();
-            // Clearing the field lets a later connect open a new connection; calling disconnect
-            // before connect fails because mclsConn is null.
+            // Clearing the fields lets a later connect open a new connection with no transaction
+            // (closing ends a pending one); calling disconnect before connect fails because
+            // mclsConn is null.
             mclsConn = null;
+            mclsTran = null;
             if (debugMode) logoutput("disconnect");
         }
         catch (Exception e)
@@ -127,12 +131,13 @@ public class OleDbAccess : BaseDbAccess
 
     public override ArrayList selectDb(string sql)
     {
-        return selectDb(sql, null);
+        return selectDb(sql, null, null);
     }
 
-    public override System.Collections.ArrayList selectDb(String sql, ArrayList colList)
+    public override System.Collections.ArrayList selectDb(String sql, ArrayList colList, ArrayList bindValues)
     {
         OleDbCommand com = null;
+        OleDbDataReader reader = null;
         try
         {
             if (debugMode)
@@ -146,12 +151,13 @@ public class OleDbAccess : BaseDbAccess
             com.Transaction = mclsTran;
             com.CommandText = sql;
             com.CommandType = CommandType.Text;
+            addBindValues(com, bindValues);
             // The default of -1 means the provider's own command timeout is left in place.
             if (mintTimeOut >= 0)
             {
                 com.CommandTimeout = mintTimeOut;
             }
-            OleDbDataReader reader = com.ExecuteReader();
+            reader = com.ExecuteReader();
             ArrayList recordArray = new ArrayList();
             System.Collections.Hashtable recordMap;
             Boolean isFirst = true;
@@ -161,7 +167,8 @@ public class OleDbAccess : BaseDbAccess
                 for (int i = 0; i <= reader.FieldCount - 1; i++)
                 {
                     // Keys are lower-cased, so lookups must use lower-case names; two columns
-                    // whose names differ only in case make Add throw.
+                    // whose names differ only in case make Add throw (the reader and command are
+                    // still closed in finally).
                     recordMap.Add(reader.GetName(i).ToLower(), reader.GetValue(i));
                     // colList receives the names in their original case, and only when at least
                     // one row comes back; an empty result leaves it untouched.
@@ -184,11 +191,12 @@ public class OleDbAccess : BaseDbAccess
 
         finally
         {
-
+            if (reader != null) reader.Close();
+            if (com != null) com.Dispose();
         }
     }
 
-    public override void selectDbSet(String sql, DataSet ds, String srcTable)
+    public override void selectDbSet(String sql, DataSet ds, String srcTable, ArrayList bindValues)
     {
         OleDbCommand com = null;
         try
@@ -202,6 +210,7 @@ public class OleDbAccess : BaseDbAccess
             com.Transaction = mclsTran;
             com.CommandText = sql;
             com.CommandType = CommandType.Text;
+            addBindValues(com, bindValues);
             if (mintTimeOut >= 0)
             {
                 com.CommandTimeout = mintTimeOut;
@@ -222,19 +231,19 @@ public class OleDbAccess : BaseDbAccess
         }
         finally
         {
-
+            if (com != null) com.Dispose();
         }
     }
 
     public override bool execute(String sql)
     {
-        return execute(sql, null);
+        return execute(sql, null, null);
     }
 
     /// <summary>
-    /// binParamMap is never read, so values must already be inlined into sql.
+    /// binParamMap is never read; bindValues fill the ? markers of sql in order.
     /// </summary>
-    public override bool execute(String sql, Hashtable binParamMap)
+    public override bool execute(String sql, Hashtable binParamMap, ArrayList bindValues)
     {
         OleDbCommand com = null;
         try
@@ -249,6 +258,7 @@ public class OleDbAccess : BaseDbAccess
             com.Transaction = mclsTran;
             com.CommandText = sql;
             com.CommandType = CommandType.Text;
+            addBindValues(com, bindValues);
             if (mintTimeOut >= 0)
             {
                 com.CommandTimeout = mintTimeOut;
@@ -264,7 +274,7 @@ public class OleDbAccess : BaseDbAccess
         }
         finally
         {
-            com = null;
+            if (com != null) com.Dispose();
         }
         return true;
     }

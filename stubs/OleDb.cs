@@ -62,11 +62,23 @@ namespace System.Data.OleDb
 
         public int CommandTimeout { get { return cmd.CommandTimeout; } set { cmd.CommandTimeout = value; } }
 
+        public OleDbParameterCollection Parameters { get { return new OleDbParameterCollection(cmd); } }
+
         public OleDbDataReader ExecuteReader() { return new OleDbDataReader(cmd.ExecuteReader()); }
 
         public int ExecuteNonQuery() { return cmd.ExecuteNonQuery(); }
 
         public void Dispose() { cmd.Dispose(); }
+    }
+
+    public class OleDbParameterCollection
+    {
+        private MySqlCommand cmd;
+
+        internal OleDbParameterCollection(MySqlCommand cmd) { this.cmd = cmd; }
+
+        // OLE DB binds by position: each value fills the next ? of the command text.
+        public void AddWithValue(string name, object value) { cmd.Parameters.Add(new MySqlParameter { Value = value }); }
     }
 
     public class OleDbDataReader

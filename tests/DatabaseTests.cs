@@ -59,6 +59,41 @@ namespace torrelio.Tests
             binds["order_no"] = "900012";
             logic.executeFileCommit("DbForm", "add", "", binds);
             Assert.Equal(1, count("order_no = 900012 and customer_nm = 'script'"));
+
+            // a bound value is data, quotes and all, bare or written as ':name'
+            binds["order_no"] = "900013";
+            binds["bumon_cd"] = "20";
+            binds["customer_nm"] = "O'Neil";
+            logic.executeFileCommit("DbForm", "named", "", binds);
+            Assert.Equal(1, count("order_no = 900013 and bumon_cd = '20' and customer_nm = 'O''Neil'"));
+
+            // inside the caller's transaction the script waits for its commit or rollback
+            logic.beginTran();
+            binds["order_no"] = "900014";
+            logic.executeFileCommit("DbForm", "add", "", binds);
+            logic.rollbackTran();
+            Assert.Equal(0, count("order_no = 900014"));
+        }
+
+        [Fact]
+        public void OleDbConnectionRecoversFromFailures()
+        {
+            string connect = ConfigUtil.getAppConfig("ole.dbConnect");
+            OleDbAccess db = new OleDbAccess("");
+            Assert.ThrowsAny<Exception>(() => db.connect(connect.Replace("Port=3306", "Port=1"), 0));
+            Assert.True(db.connect(connect, 0));
+            // a failed read leaves the connection usable
+            Assert.ThrowsAny<Exception>(() => db.selectDb("select 1 as a, 2 as A from dual"));
+            Assert.Single(db.selectDb("select 1 as n from dual"));
+            // a transaction left open at disconnect is not carried to the next connection
+            db.beginTran();
+            db.disconnect();
+            db.connect(connect, 0);
+            db.beginTran();
+            db.execute("insert into t_order (order_no, customer_nm) values (900015, 'x')");
+            db.rollBackTrans();
+            db.disconnect();
+            Assert.Equal(0, count("order_no = 900015"));
         }
 
         [Fact]

@@ -11,3 +11,6 @@ insert into t_order (order_no, bumon_cd, customer_nm) values (:order_no, '20', '
 
 [mine]
 select customer_nm from t_order where order_no = :order_no
+
+[named]
+insert into t_order (order_no, bumon_cd, customer_nm) values (:order_no, ':bumon_cd', :customer_nm)
