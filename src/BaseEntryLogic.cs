@@ -180,61 +180,64 @@ namespace torrelio {
 			bool flag = true;
 			int firstPos = -1;
 			opeFlg = true;
+			try {
+				thisForm.entryMode = iMode;
+				thisForm.refMode = iRefMode;
 
-			thisForm.entryMode = iMode;
-			thisForm.refMode = iRefMode;
-
-			switch (thisForm.entryMode) {
-				case EntryInf.MODE.NONE:
-					thisForm.clearAll();
-					isEnabled = false;
-					break;
-				case EntryInf.MODE.NEW:
-					// In copy mode the form is not cleared, so the copied values stay; only the
-					// new-key fields are cleared.
-					if (!isCopyMode) {
+				switch (thisForm.entryMode) {
+					case EntryInf.MODE.NONE:
 						thisForm.clearAll();
-					}
-					thisForm.clearNewKey();
-					setGridAddMode(true);
-					isModeNew = true;
-					break;
-				case EntryInf.MODE.UPD:
-					setGridAddMode(true);
-					// When keys stay editable, focus goes to the control after the last key index
-					// instead of the first object.
-					if (!needKeyLock()) {
-						flag = false;
-						firstPos = thisForm.getKeysMaxIndex();
-					}
-					break;
-			}
-			// needKeyLock is evaluated again here after the mode fields are set, so it sees the
-			// new entryMode and refMode.
-			thisForm.lockControls(isEnabled, isModeNew, needKeyLock());
-			switch (thisForm.entryMode) {
-				case EntryInf.MODE.NONE:
-					beginEntryNone();
-					break;
-				case EntryInf.MODE.NEW:
-					beginEntryNew();
-					break;
-				case EntryInf.MODE.UPD:
-					beginEntryUpd();
-					break;
-			}
-			if (!focusManualControl()) {
-				if (flag) {
-					thisForm.focusFirstObject();
-				} else {
-					thisForm.focusNextObject(firstPos);
+						isEnabled = false;
+						break;
+					case EntryInf.MODE.NEW:
+						// In copy mode the form is not cleared, so the copied values stay; only the
+						// new-key fields are cleared.
+						if (!isCopyMode) {
+							thisForm.clearAll();
+						}
+						thisForm.clearNewKey();
+						setGridAddMode(true);
+						isModeNew = true;
+						break;
+					case EntryInf.MODE.UPD:
+						setGridAddMode(true);
+						// When keys stay editable, focus goes to the control after the last key index
+						// instead of the first object.
+						if (!needKeyLock()) {
+							flag = false;
+							firstPos = thisForm.getKeysMaxIndex();
+						}
+						break;
 				}
+				// needKeyLock is evaluated again here after the mode fields are set, so it sees the
+				// new entryMode and refMode.
+				thisForm.lockControls(isEnabled, isModeNew, needKeyLock());
+				switch (thisForm.entryMode) {
+					case EntryInf.MODE.NONE:
+						beginEntryNone();
+						break;
+					case EntryInf.MODE.NEW:
+						beginEntryNew();
+						break;
+					case EntryInf.MODE.UPD:
+						beginEntryUpd();
+						break;
+				}
+				if (!focusManualControl()) {
+					if (flag) {
+						thisForm.focusFirstObject();
+					} else {
+						thisForm.focusNextObject(firstPos);
+					}
+				}
+				setListFieldFirstPos(isListNewLineMode());
+				// The change flag is reset after the begin hooks have filled values, so those values
+				// do not count as user edits.
+				thisForm.inputChanged(false);
+			} finally {
+				// 切替が例外で終わっても、以後の未保存確認は行う
+				opeFlg = false;
 			}
-			setListFieldFirstPos(isListNewLineMode());
-			// The change flag is reset after the begin hooks have filled values, so those values
-			// do not count as user edits.
-			thisForm.inputChanged(false);
-			opeFlg = false;
 		}
 		#endregion
 		#region publicメソッド

@@ -1171,7 +1171,7 @@ namespace torrelio
                 {
                     if (col.Visible)
                     {
-                        outStr = (outStr == null ? "" : outStr + ",") + col.HeaderText;
+                        outStr = (outStr == null ? "" : outStr + ",") + FileUtil.csvField(col.HeaderText);
                     }
                 }
                 outStrm.WriteLine(outStr);
@@ -1186,7 +1186,7 @@ namespace torrelio
                     {
                         if (col.Visible)
                         {
-                            outStr = (outStr == null ? "" : outStr + ",") + getCellString(row, col.Name);
+                            outStr = (outStr == null ? "" : outStr + ",") + FileUtil.csvField(getCellString(row, col.Name));
                         }
                     }
                     outStrm.WriteLine(outStr);

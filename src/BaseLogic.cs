@@ -649,8 +649,8 @@ namespace torrelio
 
 			// ファイル名の取得
 			string fileName = sfDialog.FileName;
-			//拡張子が無い場合はCSVとする
-			if (fileName.IndexOf('.') < 0)
+			//拡張子が無い場合はCSVとする（フォルダ名の '.' は見ない）
+			if (Path.GetFileName(fileName).IndexOf('.') < 0)
 			{
 				fileName += ".csv";
 			}
@@ -676,7 +676,7 @@ namespace torrelio
 					{
 						outStr += ",";
 					}
-					outStr += cell;
+					outStr += FileUtil.csvField(cell);
 				}
 				outStrm.WriteLine(outStr);
 				//データ
@@ -694,7 +694,7 @@ namespace torrelio
 						{
 							outStr += ",";
 						}
-						outStr += cell;
+						outStr += FileUtil.csvField(cell);
 					}
 					outStrm.WriteLine(outStr);
 				}

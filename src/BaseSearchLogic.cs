@@ -277,12 +277,12 @@ namespace torrelio {
 		/// </summary>
 		/// <param name="isChecked">全選択の場合はtrue、全解除の場合はfalse</param>
 		public void checkedAll(bool isChecked) {
-			// Only the first grid that is not ReadOnly is changed, matching the grid updateChecked
-			// reads from.
+			// Only the first grid that is neither ReadOnly nor RegistManualMode is changed, matching
+			// the grid updateChecked reads from.
 			foreach (object control in thisForm.AllControls) {
 				if (control is BaseGrid) {
 					BaseGrid grid = (BaseGrid)control;
-					if (!grid.ReadOnly) {
+					if (!grid.ReadOnly && !grid.RegistManualMode) {
 						grid.setCheckedAll(isChecked);
 						break;
 					}

@@ -1063,9 +1063,8 @@ namespace torrelio
                         if (isEscape)
                         {
                             string esc = "\"";
-                            // Only wraps the value in quotes; quotes or commas already inside the
-                            // value are not doubled, so such values can still split a column.
-                            wOneData += esc + DbUtil.getDbStringNoTrim(wRow[wColId]) + esc;
+                            // Wraps the value in quotes and doubles the quotes inside it.
+                            wOneData += esc + DbUtil.getDbStringNoTrim(wRow[wColId]).Replace(esc, esc + esc) + esc;
                         }
                         else
                         {

@@ -105,19 +105,12 @@ namespace torrelio
             //呼び出し元フォームを取得
             Form parent = myForm.target.FindForm();
             //コードリスト表示位置を決定
-            int x = myForm.target.Top;
-            // x carries Top and y carries Left.
-            int y = myForm.target.Left;
-
-            Control ctl = myForm.target.Parent;
-            // Adding every parent's offset places the popup relative to the outermost container.
-            // The popup then opens just to the right of the target.
-            while (ctl != null)
-            {
-                x += ctl.Top;
-                y += ctl.Left;
-                ctl = ctl.Parent;
-            }
+            // The target's screen position counts every container and the form's title bar and
+            // border. x carries Top and y carries Left.
+            System.Drawing.Point pos = myForm.target.PointToScreen(System.Drawing.Point.Empty);
+            int x = pos.Y;
+            int y = pos.X;
+            // The popup opens just to the right of the target.
             myForm.Top = x;
             myForm.Left = y + myForm.target.Width;
 

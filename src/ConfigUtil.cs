@@ -84,8 +84,8 @@ namespace torrelio
                     {
                         //キーと値取得
                         SortedList wrkConfMap = (SortedList)wrkMap[sectionName];
-                        // Splitting on every "=" drops anything after a second "=" in the value.
-                        string[] temp = line.Split("=".ToCharArray());
+                        // Only the first "=" splits, so a value may hold "=" itself (a connection string).
+                        string[] temp = line.Split("=".ToCharArray(), 2);
                         if (!wrkConfMap.ContainsKey(temp[0].Trim()))
                         {
                             // A key with no "=" is kept with an empty value after warning the

@@ -102,42 +102,57 @@ namespace torrelio
             // it.
             string csvPath = "";
             //保存ファイルダイアログのインスタンスを生成
-            SaveFileDialog sfd = new SaveFileDialog();
-            //[ファイルの種類]ボックスに表示される選択肢を指定
-            sfd.Filter = "CSV形式(*.csv)|*.csv|すべてのファイル(*.*)|*.*";
-            //デフォルトになるファイルの種類を指定
-            sfd.FilterIndex = 1;
-            //タイトルを設定する
-            sfd.Title = sTitle;
-            //ダイアログボックスを閉じる前に現在のディレクトリを復元するようにする
-            sfd.RestoreDirectory = true;
-            //既に存在するファイル名を指定したとき警告する
-            //既定値はtrueなので指定する必要はない
-            sfd.OverwritePrompt = true;
-            //存在しないパスが指定されたとき警告を表示する
-            //既定値はtrueなので指定する必要はない
-            sfd.CheckPathExists = true;
+            using (SaveFileDialog sfd = new SaveFileDialog())
+            {
+                //[ファイルの種類]ボックスに表示される選択肢を指定
+                sfd.Filter = "CSV形式(*.csv)|*.csv|すべてのファイル(*.*)|*.*";
+                //デフォルトになるファイルの種類を指定
+                sfd.FilterIndex = 1;
+                //タイトルを設定する
+                sfd.Title = sTitle;
+                //ダイアログボックスを閉じる前に現在のディレクトリを復元するようにする
+                sfd.RestoreDirectory = true;
+                //既に存在するファイル名を指定したとき警告する
+                //既定値はtrueなので指定する必要はない
+                sfd.OverwritePrompt = true;
+                //存在しないパスが指定されたとき警告を表示する
+                //既定値はtrueなので指定する必要はない
+                sfd.CheckPathExists = true;
 
-            //ダイアログを表示する
-            DialogResult result = sfd.ShowDialog();
-            if (result != DialogResult.OK)
-            {
-                //キャンセルされたら、処理終了
-                return csvPath;
-            }
-            else
-            {
-                //保存ファイルパスを取得
-                csvPath = sfd.FileName;
-                //拡張子が入力されていない場合は、.csv追加
-                if (csvPath.IndexOf('.') < 0)
+                //ダイアログを表示する
+                DialogResult result = sfd.ShowDialog();
+                if (result != DialogResult.OK)
                 {
-                    // The check looks for any '.' in the whole path, including folder names. For
-                    // example, C:\data.v1\out gets no ".csv" added.
-                    csvPath += ".csv";
+                    //キャンセルされたら、処理終了
+                    return csvPath;
                 }
-                return csvPath;
+                else
+                {
+                    //保存ファイルパスを取得
+                    csvPath = sfd.FileName;
+                    //拡張子が入力されていない場合は、.csv追加
+                    if (Path.GetFileName(csvPath).IndexOf('.') < 0)
+                    {
+                        // Only the file name is checked, so C:\data.v1\out becomes C:\data.v1\out.csv.
+                        csvPath += ".csv";
+                    }
+                    return csvPath;
+                }
             }
+        }
+
+        /**
+         * CSVの1項目: カンマ、ダブルクォーテーション、改行を含む値はダブルクォーテーションで囲み、中のダブルクォーテーションは重ねる
+         * <param name="value">項目の値</param>
+         * <returns>CSVに書く文字列</returns>
+         */
+        public static string csvField(string value)
+        {
+            if (value.IndexOfAny(new char[] { ',', '"', '\r', '\n' }) < 0)
+            {
+                return value;
+            }
+            return "\"" + value.Replace("\"", "\"\"") + "\"";
         }
 
         /**
@@ -159,15 +174,15 @@ namespace torrelio
             psi.FileName = runPath + "\\" + execFilename;
             psi.Arguments = execArguments;
             // アプリケーションを起動する
-            System.Diagnostics.Process p;
             // WaitForExit blocks the calling thread until the program ends, so a call from a UI
             // event freezes the window for that time.
-            p = System.Diagnostics.Process.Start(psi);
+            using (System.Diagnostics.Process p = System.Diagnostics.Process.Start(psi))
+            {
+                //終了を待つ
+                p.WaitForExit();
 
-            //終了を待つ
-            p.WaitForExit();
-
-            return p.ExitCode;
+                return p.ExitCode;
+            }
         }
 
         /**

@@ -60,8 +60,16 @@ namespace torrelio
             // port番号
             smtp.Port = smtpPort;
 
-            // メール送信
-            smtp.Send(mail);
+            // メール送信（送信後も失敗時も、接続とメッセージを閉じる）
+            try
+            {
+                smtp.Send(mail);
+            }
+            finally
+            {
+                smtp.Dispose();
+                mail.Dispose();
+            }
         }
     }
 }

@@ -58,7 +58,7 @@ namespace torrelio.Tests
         [Fact]
         public void CsvHoldsHeaderAndVisibleRows()
         {
-            addLine("bolt", "3");
+            addLine("bolt, M3", "3");
             addLine("nut", "5");
             string file = Path.Combine(Path.GetTempPath(), "grid_csv_test");
             File.Delete(file + ".csv");
@@ -66,6 +66,7 @@ namespace torrelio.Tests
             form.logic.outputCsvOne("dtl");
             string[] lines = File.ReadAllLines(file + ".csv", Encoding.GetEncoding("shift-jis"));
             Assert.Equal("行,品名,数量,単価,金額", lines[0]);
+            Assert.Equal("1,\"bolt, M3\",3,,0", lines[1]);
             Assert.Equal("2,nut,5,,0", lines[2]);
             Assert.Contains("CSV出力が終了しました。", string.Join("|", Ui.Shown));
         }

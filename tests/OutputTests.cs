@@ -69,7 +69,7 @@ namespace torrelio.Tests
         {
             ErrorForm errors = new ErrorForm();
             errors.errList = new ArrayList();
-            errors.errList.Add(new string[] { "k1", "bad value" });
+            errors.errList.Add(new string[] { "k1", "bad, \"value\"" });
             errors.errList.Add(new string[] { "k2", "missing" });
             Ui.Show(errors);
             Assert.Equal(2, errors.grdList.RowCount);
@@ -77,7 +77,7 @@ namespace torrelio.Tests
             File.Delete(file);
             Ui.SaveAs(file);
             errors.btnOutput.PerformClick();
-            Assert.Equal(new string[] { "キー,エラー情報", "k1,bad value", "k2,missing" }, read(file));
+            Assert.Equal(new string[] { "キー,エラー情報", "k1,\"bad, \"\"value\"\"\"", "k2,missing" }, read(file));
             Ui.SaveAs(null);
             errors.btnOutput.PerformClick();
             errors.btnCancel.PerformClick();

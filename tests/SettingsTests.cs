@@ -20,8 +20,9 @@ namespace torrelio.Tests
         {
             Assert.Equal("conf/", ConfigUtil.getAppConfig("configPath"));
             Assert.Equal("", ConfigUtil.getAppConfig("nosuch"));
-            File.WriteAllText("conf/Cached.conf", "[Form]\nkey = one\n");
+            File.WriteAllText("conf/Cached.conf", "[Form]\nkey = one\nconnect = Server=db;Port=1\n");
             Assert.Equal("one", ConfigUtil.getFormConfig("Cached", "Form")["key"]);
+            Assert.Equal("Server=db;Port=1", ConfigUtil.getFormConfig("Cached", "Form")["connect"]);
             File.WriteAllText("conf/Cached.conf", "[Form]\nkey = two\n");
             Assert.Equal("one", ConfigUtil.getFormConfig("Cached", "Form")["key"]);
             Assert.Null(ConfigUtil.getFormConfig("Cached", "Other"));
