@@ -287,12 +287,16 @@ namespace torrelio
 
         /// <summary>
         /// Linear search of the bound DataTable for the first row whose "name" equals sName. It
-        /// returns an empty string when nothing matches, and needs DataSource to be a DataTable
-        /// with "name" and "code" columns.
+        /// returns an empty string when nothing matches. A combo with no bound table (no code
+        /// division) holds plain items, and the matching item is its own value.
         /// </summary>
         public string getMatchValue(string sName){
             string rtn = "";
-            DataTable dt = (DataTable)this.DataSource;
+            DataTable dt = this.DataSource as DataTable;
+            if (dt == null)
+            {
+                return Items.Contains(sName) ? sName : rtn;
+            }
             foreach (DataRow dr in dt.Rows)
             {
                 if(sName.Equals(dr["name"].ToString())){
@@ -400,6 +404,17 @@ namespace torrelio
                     return;
                 }
 
+                // Leave comes before Validated, so a list name typed into an editable combo is
+                // taken as its code here for the change test; unknown text is left for Validating.
+                if (DropDownStyle == ComboBoxStyle.DropDown)
+                {
+                    string key = getNowMatchValue();
+                    if (!"".Equals(key) && !key.Equals(Value))
+                    {
+                        Value = key;
+                    }
+                }
+
                 // Form validation and check events run only when the value really changed during
                 // this focus visit, and only in the default (non-change-event) mode.
                 if (!Value.Equals(sBefStr))
@@ -447,6 +462,7 @@ namespace torrelio
                     SendKeys.Send("{TAB}");
                 } 
             }
+            frm.Dispose();
         }
 
         /// <summary>

@@ -312,9 +312,11 @@ namespace torrelio
                     this.setString(calendarForm.selectedValue);
                     SendKeys.Send("{TAB}");
                 }
+                calendarForm.Dispose();
             }
-            catch (Exception)
+            catch (Exception exp)
             {
+                Logger.errorLog(exp);
             }
         }
 

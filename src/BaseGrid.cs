@@ -784,6 +784,7 @@ namespace torrelio
                 {
                     CurrentCell.Value = frm.hanCd;
                 }
+                frm.Dispose();
             }
         }
 

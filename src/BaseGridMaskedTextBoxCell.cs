@@ -16,17 +16,17 @@ namespace torrelio
             BaseGridMaskedTextBoxEditingControl ctl = this.DataGridView.EditingControl as BaseGridMaskedTextBoxEditingControl;
             if (ctl != null)
             {
-                String formattedValue = initialFormattedValue as String;
-                // Non-string formatted values, including null, start the editor empty.
-                ctl.Text = formattedValue != null ? formattedValue : "";
-
                 BaseGridMaskedTextBoxColumn owningCol = this.OwningColumn as BaseGridMaskedTextBoxColumn;
                 if (owningCol != null)
                 {
-                    // The mask is taken from the column each time editing starts, so a column mask
-                    // change applies to the next edit.
+                    // The mask is taken from the column each time editing starts, before the text,
+                    // so the shared editor never reads the value under another column's mask.
                     ctl.Mask = owningCol.Mask;
                 }
+
+                String formattedValue = initialFormattedValue as String;
+                // Non-string formatted values, including null, start the editor empty.
+                ctl.Text = formattedValue != null ? formattedValue : "";
             }
         }
 

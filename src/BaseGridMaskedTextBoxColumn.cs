@@ -71,11 +71,11 @@ namespace torrelio
         /// </summary>
         public override Object Clone()
         {
-            // Only Mask and SepInclude are copied; LockBackColor reverts to its default in the
-            // clone.
+            // Mask, SepInclude and LockBackColor are copied onto the clone.
             BaseGridMaskedTextBoxColumn c = (BaseGridMaskedTextBoxColumn)base.Clone();
             c.Mask = Mask;
             c.SepInclude = SepInclude;
+            c.LockBackColor = LockBackColor;
             return c;
         }
 

@@ -20,14 +20,15 @@ namespace torrelio
         public bool ByteMode { get { return _byteMode; } set { _byteMode = value; } }
 
         /// <summary>
-        /// Only MaxInputLength is copied onto the clone, so a designer-set ByteMode or
-        /// LockBackColor falls back to its default in copies.
+        /// MaxInputLength, ByteMode and LockBackColor are copied onto the clone.
         /// </summary>
         public override object Clone()
         {
             BaseGridTextBoxColumn cl = (BaseGridTextBoxColumn)base.Clone();
 
             cl.MaxInputLength = MaxInputLength;
+            cl.ByteMode = ByteMode;
+            cl.LockBackColor = LockBackColor;
 
             return cl;
         }

@@ -811,6 +811,7 @@ namespace torrelio
                     SendKeys.Send("{TAB}");
                 }
             }
+            codeListForm.Dispose();
         }
 
 
@@ -1189,10 +1190,11 @@ namespace torrelio
                     // once.
                     SendKeys.Send("{TAB}");
                 }
+                frm.Dispose();
 
             }
-            catch (Exception) { 
-            
+            catch (Exception exp) { 
+                Logger.errorLog(exp);
             }
         }
 

@@ -104,8 +104,9 @@ namespace torrelio
                     
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                Logger.errorLog(ex);
             }
         }
 

@@ -99,6 +99,7 @@ namespace torrelio
                             LinkObject.Text = frm.hanNm;
                         }
                     }
+                    frm.Dispose();
                 }
                 else
                 {
@@ -116,8 +117,9 @@ namespace torrelio
                 }
 
             }
-            catch
+            catch (Exception ex)
             {
+                Logger.errorLog(ex);
             }
 
         }

@@ -416,7 +416,8 @@ namespace torrelio
                 {
                     cTextItem.ImeMode = ImeMode.Disable;
                 }
-                else
+                // 手動入力の場合は、設定されたimeモードのまま
+                else if (!cTextItem.ImeManualMode)
                 {
                     switch (cTextItem.TextKind)
                     {

@@ -241,6 +241,7 @@ namespace torrelio.Tests
             ka.ParentCode = bumon;
             BaseComboBox plain = add(new BaseComboBox(), "plain");
             plain.Items.AddRange(new object[] { "A", "B" });
+            plain.DropDownStyle = ComboBoxStyle.DropDown;
             show();
             form.setObjectString("bumon_cd", "20");
             Assert.Equal("総務部", bumon.Text);
@@ -252,6 +253,9 @@ namespace torrelio.Tests
             Assert.Equal("営業二課", ka.Text);
             form.setObjectString("plain", "B");
             Assert.Equal("B", form.getObjectString("plain"));
+            Assert.True(plain.checkInput());
+            plain.Text = "Z";
+            Assert.False(plain.checkInput());
         }
 
         [Fact]
@@ -344,7 +348,11 @@ namespace torrelio.Tests
             BaseTextBox forward = box("forward", ControlUtil.TextKinds.FREE);
             BaseTextBox from = box("from_cd", ControlUtil.TextKinds.FREE);
             BaseTextBox to = box("to_cd", ControlUtil.TextKinds.FREE);
+            BaseTextBox manualIme = box("customer_nm", ControlUtil.TextKinds.NUMBER);
+            manualIme.ImeManualMode = true;
+            manualIme.ImeMode = ImeMode.Hiragana;
             show();
+            Assert.Equal(ImeMode.Hiragana, manualIme.ImeMode);
             form.addRangePair(new string[] { "from_cd" }, new string[] { "to_cd" });
             bytes.Text = "aあいう";
             Assert.Equal("aあい", bytes.Text);
