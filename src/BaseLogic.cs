@@ -632,27 +632,12 @@ namespace torrelio
 		 */
 		protected void outputCsv(DataGridView grdList)
 		{
-			SaveFileDialog sfDialog = new SaveFileDialog();
-			sfDialog.Filter =
-				"CSV形式(*.csv)|*.csv|すべてのファイル(*.*)|*.*";
-			sfDialog.FilterIndex = 1;
-			sfDialog.Title = "作成するファイルを指定してください";
-			sfDialog.RestoreDirectory = true;
-			sfDialog.OverwritePrompt = true;
-			sfDialog.CheckPathExists = true;
-
-			if (sfDialog.ShowDialog() != DialogResult.OK)
+			// ファイル名の取得（拡張子が無い場合はCSVとする）
+			string fileName = FileUtil.getCsvFilename();
+			if (String.Empty.Equals(fileName))
 			{
 				// 取消処理
 				return;
-			}
-
-			// ファイル名の取得
-			string fileName = sfDialog.FileName;
-			//拡張子が無い場合はCSVとする（フォルダ名の '.' は見ない）
-			if (Path.GetFileName(fileName).IndexOf('.') < 0)
-			{
-				fileName += ".csv";
 			}
 
 			StreamWriter outStrm = null;

@@ -106,13 +106,10 @@ namespace torrelio
             Form parent = myForm.target.FindForm();
             //コードリスト表示位置を決定
             // The target's screen position counts every container and the form's title bar and
-            // border. x carries Top and y carries Left.
+            // border. The popup opens just to the right of the target.
             System.Drawing.Point pos = myForm.target.PointToScreen(System.Drawing.Point.Empty);
-            int x = pos.Y;
-            int y = pos.X;
-            // The popup opens just to the right of the target.
-            myForm.Top = x;
-            myForm.Left = y + myForm.target.Width;
+            myForm.Top = pos.Y;
+            myForm.Left = pos.X + myForm.target.Width;
 
             //区分対応
             if (!"".Equals(CodeUtil.id_mst_size))
