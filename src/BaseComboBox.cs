@@ -613,7 +613,7 @@ namespace torrelio
 
                 // Re-keys the items by sort key plus "/" plus code, so the list is ordered by sort
                 // key and then code. A duplicate key makes SortedList.Add throw.
-                SortedList sortedlist1 = new SortedList();
+                SortedList sortList = new SortedList();
                 foreach (System.Collections.Hashtable item in sl.Values)
                 {
                     string hanKey;
@@ -630,9 +630,9 @@ namespace torrelio
                     {
                         hanKey = item[CodeUtil.id_sort_key].ToString() + "/" + hanKey;
                     }
-                    sortedlist1.Add(hanKey, item);
+                    sortList.Add(hanKey, item);
                 }
-                foreach (System.Collections.Hashtable item in sortedlist1.Values)
+                foreach (System.Collections.Hashtable item in sortList.Values)
                 {
                     string hanCd;
                     if (ParentCode != null)

@@ -177,7 +177,7 @@ namespace torrelio {
 		private void doSettingMode(EntryInf.MODE iMode, EntryInf.REFMODE iRefMode, bool isCopyMode) {
 			bool isEnabled = true;
 			bool isModeNew = false;
-			bool flag = true;
+			bool focusFirst = true;
 			int firstPos = -1;
 			opeFlg = true;
 			try {
@@ -204,7 +204,7 @@ namespace torrelio {
 						// When keys stay editable, focus goes to the control after the last key index
 						// instead of the first object.
 						if (!needKeyLock()) {
-							flag = false;
+							focusFirst = false;
 							firstPos = thisForm.getKeysMaxIndex();
 						}
 						break;
@@ -224,7 +224,7 @@ namespace torrelio {
 						break;
 				}
 				if (!focusManualControl()) {
-					if (flag) {
+					if (focusFirst) {
 						thisForm.focusFirstObject();
 					} else {
 						thisForm.focusNextObject(firstPos);

@@ -2223,8 +2223,8 @@ namespace torrelio
                         Control cItem = (Control)this.entryTabIndexList.GetByIndex(p);
                         if (cItem is BaseTextBox)
                         {
-                            BaseTextBox test = (BaseTextBox)cItem;
-                            if (!test.Enabled || test.ReadOnly || !test.Visible)
+                            BaseTextBox baseItem = (BaseTextBox)cItem;
+                            if (!baseItem.Enabled || baseItem.ReadOnly || !baseItem.Visible)
                             {
                                 continue;
                             }

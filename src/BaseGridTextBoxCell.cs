@@ -48,11 +48,11 @@ namespace torrelio
                 // 拡張したコントロールを初期化
                 // EditingControl can be another type (Mono keeps its own text editor), so the cast
                 // is checked before use.
-                BaseGridTextBoxEditingControl e = DataGridView.EditingControl as BaseGridTextBoxEditingControl;
-                if (e != null){
-			BaseGridTextBoxColumn m = (BaseGridTextBoxColumn)this.OwningColumn;
-			e.MaxLength = m.MaxInputLength;
-			e.ByteMode = m.ByteMode;
+                BaseGridTextBoxEditingControl ctl = DataGridView.EditingControl as BaseGridTextBoxEditingControl;
+                if (ctl != null){
+			BaseGridTextBoxColumn owningCol = (BaseGridTextBoxColumn)this.OwningColumn;
+			ctl.MaxLength = owningCol.MaxInputLength;
+			ctl.ByteMode = owningCol.ByteMode;
 		}
         }
 

@@ -713,15 +713,15 @@ namespace torrelio
 			// database copy is cut to 256 characters.
 			Logger.outputLog(detail);
 
-			string detail2 = detail;
-			if(detail2.Length > 256)
+			string dbDetail = detail;
+			if(dbDetail.Length > 256)
 			{
-				detail2 = detail2.Substring(0, 256);
+				dbDetail = dbDetail.Substring(0, 256);
 			}
 			
 			string param = "";
 			param = addSqlParam(param, nowBatchNo.ToString()); // バッチ通番
-			param = addSqlParam(param, detail2); // 明細
+			param = addSqlParam(param, dbDetail); // 明細
 			executeFileCommit(PRG_ID, "logOutput", param);
 		}
 

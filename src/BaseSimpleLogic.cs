@@ -1519,29 +1519,29 @@ namespace torrelio
             {
                 // A non-null value that is not a byte array throws on this cast and is caught
                 // below, so the caller gets null rather than an exception.
-                byte[] dummys = (byte[])oStamp;
-                if (dummys == null)
+                byte[] hexBytes = (byte[])oStamp;
+                if (hexBytes == null)
                 {
                     return null;
                 }
                 // Skips the first byte, then reads two hex characters per output byte; for an
                 // input of 9 bytes the length is (9 - 1) / 2 = 4 image bytes taken from positions
                 // 1-2, 3-4, 5-6 and 7-8.
-                int sLength = (dummys.Length - 1) / 2;
-                char[] xel = new char[2];
-                string xal;
+                int sLength = (hexBytes.Length - 1) / 2;
+                char[] hexChars = new char[2];
+                string hexPair;
                 byte[] imageStream = new byte[sLength];
                 int cnt = 1;
-                int xnt = 0;
+                int imageIndex = 0;
                 // Each pass reads two characters starting at cnt, so an even total length makes
                 // the last pass read past the array; that exception, a non-hex pair, or unreadable
                 // image data all end in the catch and give null.
-                while (cnt < dummys.Length)
+                while (cnt < hexBytes.Length)
                 {
-                    xel[0] = Convert.ToChar(dummys[cnt]);
-                    xel[1] = Convert.ToChar(dummys[cnt + 1]);
-                    xal = Char.ToString(xel[0]) + Char.ToString(xel[1]);
-                    imageStream[xnt++] = Convert.ToByte(xal, 16);
+                    hexChars[0] = Convert.ToChar(hexBytes[cnt]);
+                    hexChars[1] = Convert.ToChar(hexBytes[cnt + 1]);
+                    hexPair = Char.ToString(hexChars[0]) + Char.ToString(hexChars[1]);
+                    imageStream[imageIndex++] = Convert.ToByte(hexPair, 16);
                     cnt += 2;
                 }
                 MemoryStream stampStream = new MemoryStream(imageStream);

@@ -156,23 +156,23 @@ namespace torrelio
             try
             {
                 //現在のスクリーン
-                Screen scrn1 = Screen.FromControl(parent);
+                Screen screen = Screen.FromControl(parent);
                 //ウィンドウの下がスクリーンの額縁になるかどうか
-                int calc1 = myForm.Top - scrn1.WorkingArea.Y + myForm.Height;
+                int bottom = myForm.Top - screen.WorkingArea.Y + myForm.Height;
                 //何ピクセルかはみ出るとき
-                if (calc1 > scrn1.WorkingArea.Height)
+                if (bottom > screen.WorkingArea.Height)
                 {
                     // With a working area starting at Y=0 and 1040 high, Top=900 and Height=300
-                    // give calc1=1200, so the popup moves up by 160 to Top=740.
-                    myForm.Top -= (calc1 - scrn1.WorkingArea.Height);
+                    // give bottom=1200, so the popup moves up by 160 to Top=740.
+                    myForm.Top -= (bottom - screen.WorkingArea.Height);
                 }
 
                 //ウィンドウの右がスクリーンの額縁になるかどうか
-                int calc2 = myForm.Left - scrn1.WorkingArea.X + myForm.Width;
+                int right = myForm.Left - screen.WorkingArea.X + myForm.Width;
                 //何ピクセルかはみ出るとき
-                if (calc2 > scrn1.WorkingArea.Width)
+                if (right > screen.WorkingArea.Width)
                 {
-                    myForm.Left -= (calc2 - scrn1.WorkingArea.Width);
+                    myForm.Left -= (right - screen.WorkingArea.Width);
                 }
             }
             catch

@@ -525,13 +525,13 @@ namespace torrelio
                 if (!(cTextItem.Appearance == Appearance.Normal)) return;
             }
 
-            IFocusControl cTextItem2 = (IFocusControl)cItem;
+            IFocusControl focusItem = (IFocusControl)cItem;
             // The original colour is saved only once. Repeated focus events without a lost-focus
             // event would otherwise save the highlight colour as the original.
-            if (!cTextItem2.BackColorKeepFlg)
+            if (!focusItem.BackColorKeepFlg)
             {
-                cTextItem2.KeepBackColor = cItem.BackColor.ToArgb();
-                cTextItem2.BackColorKeepFlg = true;
+                focusItem.KeepBackColor = cItem.BackColor.ToArgb();
+                focusItem.BackColorKeepFlg = true;
             }
             // The highlight is applied on every focus event, even when the original colour was
             // already saved.

@@ -257,14 +257,14 @@ public class GlobalInf
       String[] values = sValue.Split(';');
       foreach (String value in values)
       {
-        String[] value2 = value.Split('=');
-        if ("Server".Equals(value2[0]))
+        String[] pair = value.Split('=');
+        if ("Server".Equals(pair[0]))
         {
-          sDataSource = value2[1];
+          sDataSource = pair[1];
         }
-        else if ("Database".Equals(value2[0]))
+        else if ("Database".Equals(pair[0]))
         {
-          sInitialCatalog = value2[1];
+          sInitialCatalog = pair[1];
         }
       }
     }
