@@ -683,7 +683,7 @@ namespace torrelio
             // グローバルの属性情報
             SortedList globalCfg = ConfigUtil.getGlobalConfig("Attr");
             // 画面別の属性情報
-            SortedList formCfg = ConfigUtil.getFormConfig(Name, "Form");
+            SortedList formCfg = ConfigUtil.getFormConfig(Name, ConfigUtil.CONFIG_FORM);
             // TABLE
             if (formCfg.ContainsKey("_table"))
             {
