@@ -13,7 +13,7 @@ namespace torrelio
         private Color _lockBackColor = Color.FromArgb(128, 255, 255);
         public Color LockBackColor { get { return _lockBackColor; } set { _lockBackColor = value; } }
         //MaxInputLength
-        private Int32 _maxInputLength = new int();
+        private Int32 _maxInputLength = 0;
         public Int32 MaxInputLength { get { return _maxInputLength; } set { _maxInputLength = value; } }
         //ByteMode
         private bool _byteMode = false;

@@ -53,8 +53,7 @@ namespace torrelio
         #endregion
         #region メッセージループ
         protected override void WndProc(ref System.Windows.Forms.Message m){
-            int msgNumber = m.Msg;
-            switch(msgNumber){
+            switch(m.Msg){
                 //貼り付け
                 case 770:
                     // The message the existing comment marks as paste is taken over only in

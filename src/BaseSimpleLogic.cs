@@ -848,7 +848,6 @@ namespace torrelio
         /// <returns></returns>
         public ArrayList getListFieldCheckedKeys(string fieldId)
         {
-            string ret = string.Empty;
             BaseGrid wGrid = (BaseGrid)thisForm.getControl(fieldId);
             return wGrid.getCheckedKeys();
         }
@@ -860,7 +859,6 @@ namespace torrelio
         /// <returns></returns>
         public ArrayList getListFieldCheckedValues(string fieldId, string[] getIds)
         {
-            string ret = string.Empty;
             BaseGrid wGrid = (BaseGrid)thisForm.getControl(fieldId);
             return wGrid.getCheckedValues(getIds);
         }
@@ -1422,7 +1420,7 @@ namespace torrelio
         public bool searchGrid(string fieldId, bool isScriptMode, bool isShowMessage)
         {
             // Runs with this logic as the data source; searchOleGrid does the same through OLE DB.
-            return this.searchGrid((BaseLogic)this,
+            return this.searchGrid(this,
                 fieldId, isScriptMode, isShowMessage);
         }
 
@@ -1435,7 +1433,7 @@ namespace torrelio
         /// <returns></returns>
         public bool searchOleGrid(string fieldId, bool isScriptMode, bool isShowMessage)
         {
-            return this.searchGrid((BaseLogic)new OleDbLogic(),
+            return this.searchGrid(new OleDbLogic(),
                 fieldId, isScriptMode, isShowMessage);
         }
 

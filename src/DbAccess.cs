@@ -307,8 +307,6 @@ public class DbAccess : BaseDbAccess
                 logoutput("execute\n" + sql);
             }
 
-            long lngRetCd = 0;
-
             clsCmd = new OleDbCommand();
             clsCmd.Connection = mclsConn;
             // トランザクションをセットする
@@ -328,7 +326,7 @@ public class DbAccess : BaseDbAccess
 
             // The affected row count is not returned. The method returns true whenever no
             // exception occurs.
-            lngRetCd = clsCmd.ExecuteNonQuery();
+            clsCmd.ExecuteNonQuery();
 
             clsCmd.Dispose();
             clsCmd = null;

@@ -252,7 +252,6 @@ public class OleDbAccess : BaseDbAccess
             {
                 logoutput("execute\n" + sql);
             }
-            long rows = 0;
             com = new OleDbCommand();
             com.Connection = mclsConn;
             com.Transaction = mclsTran;
@@ -263,7 +262,7 @@ public class OleDbAccess : BaseDbAccess
             {
                 com.CommandTimeout = mintTimeOut;
             }
-            rows = com.ExecuteNonQuery();
+            com.ExecuteNonQuery();
             com.Dispose();
             com = null;
         }
