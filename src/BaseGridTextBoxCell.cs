@@ -19,7 +19,7 @@ namespace torrelio
                             : Color.White;
             }
 
-            // (2/3) プロパティ変更イベント化
+            // プロパティ変更イベント化
             public override bool ReadOnly
             {
                     get
@@ -33,7 +33,7 @@ namespace torrelio
                     }
             }
 
-        // (3/3) 初期化処理
+        // 初期化処理
         public override void InitializeEditingControl(
                 int rowIndex,
                 object initialFormattedValue,
@@ -56,7 +56,7 @@ namespace torrelio
 		}
         }
 
-        // (1/3) コントロールの型取得
+        // コントロールの型取得
         public override Type EditType
         {
             get

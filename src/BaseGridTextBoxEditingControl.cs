@@ -56,8 +56,8 @@ namespace torrelio
             switch(m.Msg){
                 //貼り付け
                 case 770:
-                    // The message the existing comment marks as paste is taken over only in
-                    // ByteMode. Returning skips base.WndProc, so the default paste never runs.
+                    // Paste is taken over only in ByteMode. Returning skips base.WndProc, so the
+                    // default paste never runs.
                     if(ByteMode){
                         OnPaste(new EventArgs());
                         return;
