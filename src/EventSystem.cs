@@ -728,7 +728,6 @@ namespace torrelio
             double goukei = 1;
             // evtp[3] to evtp[5] must exist even when empty. Empty parts keep the defaults:
             // quantity 1, rate 0 and rounding kind "2".
-            double buhinTggk = 0;
             double cntRate;
             String sHasu = "2";
 
