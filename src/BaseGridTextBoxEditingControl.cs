@@ -98,13 +98,8 @@ namespace torrelio
                     this.SelectedText = text;
                 }else{
                     //貼付可能なバイト数に収まるまで切り詰める
-                    string sub = text.Substring(0, Math.Min(pasteLen, text.Length));
-                    // Characters are removed from the end one at a time until the byte count fits.
                     // An empty result pastes nothing.
-                    while(sub.Length > 0 && BaseLogic.lenByte(sub) > pasteLen){
-                        sub = sub.Substring(0, sub.Length - 1);
-                    }
-                    this.SelectedText = sub;
+                    this.SelectedText = BaseLogic.cutByte(text.Substring(0, Math.Min(pasteLen, text.Length)), pasteLen);
                 }
             }catch(Exception){
             }

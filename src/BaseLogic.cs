@@ -560,6 +560,21 @@ namespace torrelio
 		}
 
 		/**
+		 * byte数に収まるまで末尾の文字を除く（2バイト文字を分断しない）
+		 */
+		public static string cutByte(string stTarget, int iByteSize)
+		{
+			// Characters are removed from the end one at a time until the byte count fits. An
+			// empty result is possible.
+			string sub = stTarget;
+			while(sub.Length > 0 && lenByte(sub) > iByteSize)
+			{
+				sub = sub.Substring(0, sub.Length - 1);
+			}
+			return sub;
+		}
+
+		/**
 		 * byte単位の切り出し（LEFT) 
 		 */
 		 public static string LeftB(string stTarget, int iByteSize)

@@ -1080,12 +1080,7 @@ namespace torrelio
 
             
 
-            string text = Text;
-            while (BaseLogic.lenByte(text) > MaxLength)
-            {
-                text = text.Substring(0, text.Length - 1);
-            }
-            this.Text = text;
+            this.Text = BaseLogic.cutByte(Text, MaxLength);
             SelectionStart = this.Text.Length;
         }
 
